@@ -1166,7 +1166,7 @@ namespace Pelvotra.Manager
                     }
                     else
                     {
-                        dgvc.Width = 0;
+                        dgvc.Width = dgvc.MinimumWidth;
                         dgvc.Visible = false;
                     }
                 }

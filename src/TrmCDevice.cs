@@ -432,9 +432,9 @@ namespace Pelvotra.Manager
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             proc.StartInfo.FileName = sFileLocation;
 
-            // Firmware images erase the file system before writing. Other file types are written
-            // at a fixed address instead.
-            if (Type == TrmEFirmwareType.Firmware)
+            // Firmware images (.fls) erase the file system before writing. Other file types are written
+            // (.bin) at a fixed address instead.
+            if (Type == TrmEFirmwareType.fls)
             {
                 proc.StartInfo.Arguments =
                     "\"" + flashFilePath + "\"" +
@@ -998,7 +998,7 @@ namespace Pelvotra.Manager
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             proc.StartInfo.FileName = sFileLocation;
 
-            if (Type == TrmEFirmwareType.Firmware)
+            if (Type == TrmEFirmwareType.fls)
             {
                 proc.StartInfo.Arguments =
                     "\"" + flashFilePath + "\"" +

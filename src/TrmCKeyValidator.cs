@@ -33,6 +33,7 @@ namespace Pelvotra.Manager
                 if (sIMEIs == null)
                 {
                     bValidateDate = false;
+                    sIMEIs = new string[0];
                 }
                 foreach (string sIMEI in sIMEIs)
                 {

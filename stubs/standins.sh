@@ -1,0 +1,64 @@
+#!/usr/bin/env bash
+# Starts and stops the stand-ins that Pelvotra Manager talks to on this machine, and starts the
+# program or its tests among them. Every process started here is recorded in DIR/pids and
+# stopped by its process id.
+#   stubs/standins.sh start        build, start the stand-ins in ./run and the program there
+#   stubs/standins.sh test         build and run every test (under Xvfb when there is no display)
+#   stubs/standins.sh up DIR       start the stand-ins with DIR as the working folder
+#   stubs/standins.sh down DIR     stop what 'up' started in DIR
+set -euo pipefail
+STUBS=$(cd "$(dirname "$0")" && pwd)
+ROOT=$(dirname "$STUBS")
+APP="$ROOT/src/bin/Debug/net48/Pelvotra.Manager.exe"
+
+# Runs a command in the background and records its process id in DIR/pids.
+spawn() { local dir=$1; shift; "$@" >>"$dir/standins.out" 2>&1 & echo $! >>"$dir/pids"; }
+
+# Xvfb on a free display number when there is no display; prints the display to use.
+display() {
+  local dir=$1
+  if [ -n "${DISPLAY:-}" ]; then echo "$DISPLAY"; return; fi
+  local n=90
+  while [ -e "/tmp/.X11-unix/X$n" ] || [ -e "/tmp/.X$n-lock" ]; do n=$((n + 1)); done
+  spawn "$dir" Xvfb ":$n" -screen 0 1280x1024x24 -nolisten tcp
+  for _ in $(seq 50); do [ -e "/tmp/.X11-unix/X$n" ] && break; sleep 0.1; done
+  echo ":$n"
+}
+
+up() {
+  local dir=$1
+  mkdir -p "$dir"
+  dir=$(cd "$dir" && pwd)
+  : >"$dir/pids"
+  display "$dir" >"$dir/display"
+  # WMI instances for the WMI stand-in (stubs/Management.cs).
+  echo "ProcessorId=$(md5sum /etc/machine-id 2>/dev/null | cut -c1-16 | tr a-f A-F)" >"$dir/Win32_Processor.txt"
+  touch "$dir/Win32_SerialPort.txt" "$dir/Win32_PnPEntity.txt"
+}
+
+down() {
+  local dir=$1
+  [ -f "$dir/pids" ] || return 0
+  tac "$dir/pids" | while read -r pid; do kill "$pid" 2>/dev/null || true; done
+  rm -f "$dir/pids"
+}
+
+case "${1:-}" in
+  up) up "$2" ;;
+  down) down "$2" ;;
+  start)
+    dotnet build "$ROOT/src" -v q -nologo
+    RUN="$ROOT/run"
+    down "$RUN"; up "$RUN"
+    trap 'down "$RUN"' EXIT
+    cd "$RUN"
+    DISPLAY=$(cat display) MONO_IOMAP=all mono "$APP"
+    ;;
+  test)
+    RUN=$(mktemp -d)
+    up "$RUN"
+    trap 'down "$RUN"; rm -rf "$RUN"' EXIT
+    DISPLAY=$(cat "$RUN/display") MONO_IOMAP=all dotnet test "$ROOT/tests/Pelvotra.Manager.Tests" --logger "console;verbosity=normal"
+    ;;
+  *) sed -n '2,10p' "$0"; exit 2 ;;
+esac
