@@ -268,8 +268,6 @@ namespace Pelvotra.Manager
             }
 
             var devMgr = new TrmCDeviceManager();
-            for (int i = 0; i < _devs.Values.Count; i++)
-            {
                 foreach (TrmCDevice value in _devs.Values)
                 {
                     if (t != null && t.ThreadState == System.Threading.ThreadState.Suspended)
@@ -353,7 +351,6 @@ namespace Pelvotra.Manager
                         return;
                     }
                 }
-            }
         }
 
         private void h_btnSend_Click(object sender, EventArgs e)

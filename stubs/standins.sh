@@ -6,6 +6,7 @@
 #   stubs/standins.sh test         build and run every test (under Xvfb when there is no display)
 #   stubs/standins.sh up DIR       start the stand-ins with DIR as the working folder
 #   stubs/standins.sh down DIR     stop what 'up' started in DIR
+#   stubs/standins.sh plug DIR COMn  plug a T22 device stand-in in as port COMn of DIR
 set -euo pipefail
 STUBS=$(cd "$(dirname "$0")" && pwd)
 ROOT=$(dirname "$STUBS")
@@ -36,6 +37,18 @@ up() {
   touch "$dir/Win32_SerialPort.txt" "$dir/Win32_PnPEntity.txt"
 }
 
+# A T22 stand-in (t22device.py) on a pseudo terminal that socat links to DIR/COMn, its state in
+# DIR/COMn.json, and its WMI entries, as Windows lists a plugged-in T22.
+plug() {
+  local dir port=$2
+  dir=$(cd "$1" && pwd)
+  local state="$dir/$port.json"
+  [ -f "$state" ] || printf '{"imei": "3569380356438%02d"}\n' "${port#COM}" >"$state"
+  spawn "$dir" socat "PTY,link=$dir/$port,rawer" "EXEC:python3 $STUBS/t22device.py $state"
+  for _ in $(seq 50); do [ -e "$dir/$port" ] && break; sleep 0.1; done
+  echo "Name=Pelvotra T22 USB Modem ($port)" | tee -a "$dir/Win32_SerialPort.txt" >>"$dir/Win32_PnPEntity.txt"
+}
+
 down() {
   local dir=$1
   [ -f "$dir/pids" ] || return 0
@@ -46,10 +59,12 @@ down() {
 case "${1:-}" in
   up) up "$2" ;;
   down) down "$2" ;;
+  plug) plug "$2" "$3" ;;
   start)
     dotnet build "$ROOT/src" -v q -nologo
     RUN="$ROOT/run"
-    down "$RUN"; up "$RUN"
+    down "$RUN"; mkdir -p "$RUN"; find "$RUN" -maxdepth 1 \( -type l -name "COM*" -o -name "Win32_*.txt" \) -delete
+    up "$RUN"; plug "$RUN" COM5
     trap 'down "$RUN"' EXIT
     cd "$RUN"
     DISPLAY=$(cat display) MONO_IOMAP=all mono "$APP"

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -15,6 +16,12 @@ namespace Pelvotra.Manager.Tests
     public sealed class Workspace : IDisposable
     {
         private static readonly string[] s_logKeys = { "ErrorEvents", "StatusLog", "T22DebugFile" };
+        /// <summary>
+        /// Each test plugs its devices in under new port names: a port a test left open stays
+        /// open for the whole process, as on Windows.
+        /// </summary>
+        private static int s_nNextPort = 10;
+        public static readonly string Root = FindRoot();
         private readonly string m_sOldDirectory = Environment.CurrentDirectory;
         public readonly string Dir;
 
@@ -33,6 +40,51 @@ namespace Pelvotra.Manager.Tests
             }
         }
 
+        private static string FindRoot()
+        {
+            string sDir = Path.GetDirectoryName(new Uri(typeof(Workspace).Assembly.CodeBase).LocalPath);
+            while (!File.Exists(Path.Combine(sDir, "stubs", "standins.sh")))
+                sDir = Path.GetDirectoryName(sDir);
+            return sDir;
+        }
+
+        /// <summary>
+        /// Plugs a T22 stand-in in under a new port name, with the given JSON state, and returns
+        /// the port name.
+        /// </summary>
+        public string Plug(string sStateJson = null)
+        {
+            string sPort = "COM" + s_nNextPort++;
+            if (sStateJson != null)
+                File.WriteAllText(Path.Combine(Dir, sPort + ".json"), "{\"imei\": \"" + Imei(sPort) + "\", " + sStateJson.Substring(1));
+            Run("plug", Dir, sPort);
+            return sPort;
+        }
+
+        /// <summary>
+        /// The IMEI that the plug step gives the device on that port.
+        /// </summary>
+        public static string Imei(string sPort)
+        {
+            return "3569380356438" + sPort.Substring(3).PadLeft(2, '0');
+        }
+
+        public string DeviceState(string sPort)
+        {
+            return File.ReadAllText(Path.Combine(Dir, sPort + ".json"));
+        }
+
+        public static void Run(params string[] args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(Root, "stubs", "standins.sh") + "\" " + string.Join(" ", args));
+            psi.UseShellExecute = false;
+            using (Process proc = Process.Start(psi))
+            {
+                proc.WaitForExit();
+                Assert.Equal(0, proc.ExitCode);
+            }
+        }
+
         public string LogFile(string sKey)
         {
             return Path.Combine(Dir, sKey + ".log");
@@ -42,6 +94,10 @@ namespace Pelvotra.Manager.Tests
         {
             foreach (string sKey in s_logKeys)
                 TrmCConfig.Set(sKey, sKey + ".log");
+            Run("down", Dir);
+            // Images of the closed forms are finalized now, while GDI+ is still up.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             Environment.CurrentDirectory = m_sOldDirectory;
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
@@ -63,6 +119,63 @@ namespace Pelvotra.Manager.Tests
         {
             Type type = target as Type ?? target.GetType();
             return type.GetMethod(sName, c_flags).Invoke(target is Type ? null : target, args);
+        }
+
+        /// <summary>
+        /// The open form of the given type, or null.
+        /// </summary>
+        public static T Open<T>() where T : Form
+        {
+            foreach (Form frm in Application.OpenForms)
+                if (frm is T && frm.Visible) return (T)frm;
+            return null;
+        }
+
+        /// <summary>
+        /// The text of the message box that is open, or null.
+        /// </summary>
+        public static string MessageBoxText()
+        {
+            foreach (Form frm in Application.OpenForms)
+                if (frm.GetType().Name == "MessageBoxForm" && frm.Visible)
+                    return (string)frm.GetType().GetField("msgbox_text", c_flags).GetValue(frm);
+            return null;
+        }
+
+        public static void CloseMessageBox()
+        {
+            foreach (Form frm in Application.OpenForms)
+                if (frm.GetType().Name == "MessageBoxForm")
+                {
+                    frm.Close();
+                    return;
+                }
+        }
+
+        /// <summary>
+        /// Runs the steps in turn from a timer while the caller is held by a modal dialog: a step
+        /// is tried every tick until it returns true. After the time is up every open dialog is
+        /// closed, so a failing test does not hang.
+        /// </summary>
+        public static Timer Script(int nSeconds, params Func<bool>[] steps)
+        {
+            Timer tmr = new Timer();
+            int nStep = 0;
+            DateTime dtEnd = DateTime.Now.AddSeconds(nSeconds);
+            tmr.Interval = 100;
+            tmr.Tick += delegate
+            {
+                if (nStep < steps.Length && steps[nStep]()) nStep++;
+                if (nStep >= steps.Length) tmr.Stop();
+                else if (DateTime.Now > dtEnd)
+                {
+                    tmr.Stop();
+                    foreach (Form frm in new System.Collections.ArrayList(Application.OpenForms))
+                        if (frm.Modal) frm.Close();
+                }
+            };
+            tmr.Start();
+            return tmr;
         }
 
         /// <summary>
