@@ -498,7 +498,7 @@ namespace Pelvotra.Manager
           string sFilePath = Assembly.GetExecutingAssembly().Location;
           
           // Strip the file name from path
-          sFilePath = sFilePath.Substring(0, sFilePath.LastIndexOf('\\')) + sFlashToolPath;
+          sFilePath = sFilePath.Substring(0, sFilePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + sFlashToolPath;
 
 
           flashtool.StartInfo.WindowStyle = ProcessWindowStyle.Maximized;

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Text.RegularExpressions;
-using System.Web;
+using System.Net;
 using System.Windows.Forms;
 
 namespace Pelvotra.Manager
@@ -76,7 +76,7 @@ namespace Pelvotra.Manager
             this.SelectionLength = 0;
             this.SelectionFont = new Font(sFace, fSize, bBold ? FontStyle.Bold : FontStyle.Regular);
             this.SelectionColor = clrText;
-            this.AppendText(HttpUtility.HtmlDecode(sText.Replace("\r\n", "\n")));
+            this.AppendText(WebUtility.HtmlDecode(sText.Replace("\r\n", "\n")));
         }
     }
 }

@@ -427,7 +427,7 @@ namespace Pelvotra.Manager
             proc.Exited += new EventHandler(h_flashtool_Exited);
             string sFileLocation = System.Reflection.Assembly.GetExecutingAssembly().Location;
             // The tool is looked up in a Flashtool folder next to the running assembly.
-            sFileLocation = sFileLocation.Substring(0, sFileLocation.LastIndexOf('\\')) + sFlashTool;
+            sFileLocation = sFileLocation.Substring(0, sFileLocation.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + sFlashTool;
 
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             proc.StartInfo.FileName = sFileLocation;
@@ -993,7 +993,7 @@ namespace Pelvotra.Manager
             Process proc = new Process();
             proc.Exited += new EventHandler(h_flashtoolHW_Exited);
             string sFileLocation = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            sFileLocation = sFileLocation.Substring(0, sFileLocation.LastIndexOf('\\')) + sFlashTool;
+            sFileLocation = sFileLocation.Substring(0, sFileLocation.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + sFlashTool;
 
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             proc.StartInfo.FileName = sFileLocation;

@@ -7,6 +7,8 @@
 #   stubs/standins.sh up DIR       start the stand-ins with DIR as the working folder
 #   stubs/standins.sh down DIR     stop what 'up' started in DIR
 #   stubs/standins.sh plug DIR COMn  plug a T22 device stand-in in as port COMn of DIR
+#   stubs/standins.sh updates DIR PORT  the update server stand-in on 127.0.0.1:PORT, files in DIR/updates
+#   stubs/standins.sh ftp DIR PORT    an anonymous, writable FTP server on 127.0.0.1:PORT, files in DIR/ftp
 set -euo pipefail
 STUBS=$(cd "$(dirname "$0")" && pwd)
 ROOT=$(dirname "$STUBS")
@@ -49,6 +51,27 @@ plug() {
   echo "Name=Pelvotra T22 USB Modem ($port)" | tee -a "$dir/Win32_SerialPort.txt" >>"$dir/Win32_PnPEntity.txt"
 }
 
+# Waits until something listens on 127.0.0.1:PORT.
+listening() { for _ in $(seq 100); do (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0; sleep 0.1; done; return 1; }
+
+updates() {
+  local dir port=$2
+  dir=$(cd "$1" && pwd)
+  local exe="$STUBS/UpdateServer/bin/Debug/net48/UpdateServer.exe"
+  [ -f "$exe" ] || dotnet build "$STUBS/UpdateServer" -v q -nologo >/dev/null
+  mkdir -p "$dir/updates/firmware"
+  spawn "$dir" mono "$exe" "$dir" "$port"
+  listening "$port"
+}
+
+ftp() {
+  local dir port=$2
+  dir=$(cd "$1" && pwd)
+  mkdir -p "$dir/ftp"
+  spawn "$dir" /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p "$port" -w -d "$dir/ftp"
+  listening "$port"
+}
+
 down() {
   local dir=$1
   [ -f "$dir/pids" ] || return 0
@@ -60,11 +83,20 @@ case "${1:-}" in
   up) up "$2" ;;
   down) down "$2" ;;
   plug) plug "$2" "$3" ;;
+  updates) updates "$2" "$3" ;;
+  ftp) ftp "$2" "$3" ;;
   start)
     dotnet build "$ROOT/src" -v q -nologo
+    dotnet build "$STUBS/UpdateServer" -v q -nologo >/dev/null
     RUN="$ROOT/run"
     down "$RUN"; mkdir -p "$RUN"; find "$RUN" -maxdepth 1 \( -type l -name "COM*" -o -name "Win32_*.txt" \) -delete
     up "$RUN"; plug "$RUN" COM5
+    # What the update server offers: this program's own version, a newer T22 firmware.
+    mkdir -p "$RUN/updates/firmware"
+    [ -f "$RUN/updates/version.txt" ] || echo "Pelvotra Manager 2.1.0.0" >"$RUN/updates/version.txt"
+    [ -f "$RUN/updates/firmware/T22_2.2.0.bin" ] || head -c 262144 /dev/urandom >"$RUN/updates/firmware/T22_2.2.0.bin"
+    [ -f "$RUN/updates/firmware/countries.txt" ] || printf 'Germany\nFrance\nItaly\n' >"$RUN/updates/firmware/countries.txt"
+    updates "$RUN" 8731; ftp "$RUN" 2121
     trap 'down "$RUN"' EXIT
     cd "$RUN"
     DISPLAY=$(cat display) MONO_IOMAP=all mono "$APP"

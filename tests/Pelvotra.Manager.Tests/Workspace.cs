@@ -69,6 +69,27 @@ namespace Pelvotra.Manager.Tests
             return "3569380356438" + sPort.Substring(3).PadLeft(2, '0');
         }
 
+        /// <summary>
+        /// A port on 127.0.0.1 that nothing listens on now.
+        /// </summary>
+        public static int FreePort()
+        {
+            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int nPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return nPort;
+        }
+
+        /// <summary>
+        /// Starts the update server stand-in on the port, serving Dir/updates.
+        /// </summary>
+        public void ServeUpdates(int nPort)
+        {
+            Directory.CreateDirectory(Path.Combine(Dir, "updates", "firmware"));
+            Run("updates", Dir, nPort.ToString());
+        }
+
         public string DeviceState(string sPort)
         {
             return File.ReadAllText(Path.Combine(Dir, sPort + ".json"));
@@ -122,6 +143,16 @@ namespace Pelvotra.Manager.Tests
         }
 
         /// <summary>
+        /// Clicks a button of the form through its handler, posted so that a dialog the handler
+        /// opens does not hold up the script.
+        /// </summary>
+        public static bool Click(Form frm, string sHandler)
+        {
+            frm.BeginInvoke((MethodInvoker)delegate { Call(frm, sHandler, null, EventArgs.Empty); });
+            return true;
+        }
+
+        /// <summary>
         /// The open form of the given type, or null.
         /// </summary>
         public static T Open<T>() where T : Form
@@ -140,6 +171,47 @@ namespace Pelvotra.Manager.Tests
                 if (frm.GetType().Name == "MessageBoxForm" && frm.Visible)
                     return (string)frm.GetType().GetField("msgbox_text", c_flags).GetValue(frm);
             return null;
+        }
+
+        /// <summary>
+        /// Answers the open message box as if its button had been pressed.
+        /// </summary>
+        public static void AnswerMessageBox(DialogResult dr)
+        {
+            foreach (Form frm in Application.OpenForms)
+                if (frm.GetType().Name == "MessageBoxForm")
+                {
+                    frm.DialogResult = dr;
+                    return;
+                }
+        }
+
+        /// <summary>
+        /// Types the path into the open file dialog and presses its Open or Save button.
+        /// </summary>
+        public static bool ChooseFile(string sPath)
+        {
+            foreach (Form frm in Application.OpenForms)
+            {
+                if (!frm.Visible || frm.GetType().Name != "DialogForm") continue;
+                ComboBox cboName = null;
+                Button btnAccept = null;
+                Find(frm, ref cboName, ref btnAccept);
+                cboName.Text = sPath;
+                btnAccept.PerformClick();
+                return true;
+            }
+            return false;
+        }
+
+        private static void Find(Control parent, ref ComboBox cboName, ref Button btnAccept)
+        {
+            foreach (Control ctl in parent.Controls)
+            {
+                if (ctl is ComboBox && cboName == null && ((ComboBox)ctl).DropDownStyle == ComboBoxStyle.DropDown) cboName = (ComboBox)ctl;
+                if (ctl is Button && (ctl.Text == "&Save" || ctl.Text == "&Open" || ctl.Text == "Save" || ctl.Text == "Open")) btnAccept = (Button)ctl;
+                Find(ctl, ref cboName, ref btnAccept);
+            }
         }
 
         public static void CloseMessageBox()
@@ -165,9 +237,18 @@ namespace Pelvotra.Manager.Tests
             tmr.Interval = 100;
             tmr.Tick += delegate
             {
-                if (nStep < steps.Length && steps[nStep]()) nStep++;
+                bool bFailed = false;
+                try
+                {
+                    if (nStep < steps.Length && steps[nStep]()) nStep++;
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("Script step " + nStep + " failed: " + ex);
+                    bFailed = true;
+                }
                 if (nStep >= steps.Length) tmr.Stop();
-                else if (DateTime.Now > dtEnd)
+                else if (bFailed || DateTime.Now > dtEnd)
                 {
                     tmr.Stop();
                     foreach (Form frm in new System.Collections.ArrayList(Application.OpenForms))

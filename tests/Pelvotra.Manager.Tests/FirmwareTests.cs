@@ -1,0 +1,248 @@
+using System;
+using System.Configuration;
+using System.Reflection;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Pelvotra.Manager.Tests
+{
+    /// <summary>
+    /// Firmware load, hardware boot load and the device update check. No licence key is made:
+    /// loads from the windows end at the key check, and the flashtool runs are started behind it.
+    /// </summary>
+    public class FirmwareTests
+    {
+        private const string c_sOwned = "{\"owner\": true}";
+
+        private static string Log(FrmMain frm)
+        {
+            return Ui.Field<RichTextBox>(frm, "q_rtbLogs").Text;
+        }
+
+        /// <summary>
+        /// Points the device-update servers of the config at the given addresses.
+        /// </summary>
+        private static void SetUpdateServers(string sServer, string sServer2)
+        {
+            TrmCConfig.Set("FirmwareUpdateServer", sServer + "/firmware/check");
+            TrmCConfig.Set("FirmwareUpdateServer2", sServer2 + "/firmware2/check");
+            TrmCConfig.Set("FirmwareDownloadServer", sServer + "/firmware/download");
+            TrmCConfig.Set("FirmwareDownloadServer2", sServer2 + "/firmware2/download");
+            // The program reads these through ConfigurationManager, which keeps the file it loaded
+            // first (Mono's RefreshSection reloads nothing): drop Mono's cached copy.
+            object configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            if (configSystem != null)
+                foreach (FieldInfo fi in configSystem.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                    if (fi.FieldType == typeof(Configuration)) fi.SetValue(configSystem, null);
+        }
+
+        private static void RestoreUpdateServers()
+        {
+            SetUpdateServers("http://127.0.0.1:8731", "http://127.0.0.1:8731");
+        }
+
+        [Fact]
+        public void LoadFirmware_FromMainWindow_IsRefusedWithoutKey_AndWithUnreadableKey()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Plug(c_sOwned);
+                string sFirmware = Path.Combine(ws.Dir, "T22_2.2.0.bin");
+                File.WriteAllBytes(sFirmware, new byte[1024]);
+                using (FrmMain frm = new FrmMain())
+                {
+                    frm.Show();
+                    Ui.Field<TextBox>(frm, "q_tbFirmWare").Text = sFirmware;
+                    Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
+                    Assert.Contains("Error: Loading failed. Key does not exists.", Log(frm));
+
+                    File.WriteAllBytes(Path.Combine(ws.Dir, "Key.keyx"), new byte[] { 0x13, 0x57, 0x9B, 0xDF, 0x02, 0x46 });
+                    Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
+                    Assert.Contains("Error: Loading failed due to corrupted key file.", Log(frm));
+                    Assert.DoesNotContain("Loading firmware", Log(frm));
+                    frm.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void HardwareBootLoad_IsRefusedWithoutKey()
+        {
+            using (Workspace ws = new Workspace())
+            using (FrmHardwareBootLoad frm = new FrmHardwareBootLoad())
+            {
+                frm.Show();
+                Ui.Field<TextBox>(frm, "q_tbFirmWare").Text = Path.Combine(ws.Dir, "T22_2.2.0.bin");
+                string sMessage = null;
+                Ui.Script(10, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
+                Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
+                Assert.Equal("Error: Loading failed. Key does not exists.", sMessage);
+                Assert.Null(Ui.Field<Process>(frm, "flashtool"));
+                frm.Close();
+            }
+        }
+
+        [Fact]
+        public void LoadFirmware_RunsTheFlashtool_SoftForFls_HwNoWaitForBin_AndReportsItsExitCode()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string sFls = Path.Combine(ws.Dir, "T22_2.2.0.fls");
+                string sBin = Path.Combine(ws.Dir, "T22_2.2.0.bin");
+                File.WriteAllBytes(sFls, new byte[2048]);
+                File.WriteAllBytes(sBin, new byte[2048]);
+                TrmCDevice dev = new TrmCDevice("COM5");
+                TrmEAFlashLoadCompleteEventArgs result = null;
+                string sArguments = null;
+                dev.FlashFileLoadCompleted += (sender, e) => { sArguments = ((Process)sender).StartInfo.Arguments; result = e; };
+                dev.FlashFileHWLoadCompleted += (sender, e) => { sArguments = ((Process)sender).StartInfo.Arguments; result = e; };
+
+                dev.LoadFirmware(dev.PortNumber, sFls, TrmEFirmwareType.fls);
+                Assert.True(Ui.WaitFor(() => result != null, 30));
+                Assert.Equal(0, result.ExitCode);
+                Assert.Contains("-port=5 -mode=SOFT -ffserase -reset", sArguments);
+
+                result = null;
+                dev.LoadHWFirmware(dev.PortNumber, sBin, TrmEFirmwareType.bin);
+                Assert.True(Ui.WaitFor(() => result != null, 30));
+                Assert.Equal(0, result.ExitCode);
+                Assert.Contains("-port=5 -mode=HWNOWAIT -addr=0xf00000 -reset", sArguments);
+
+                result = null;
+                dev.LoadFirmware(dev.PortNumber, Path.Combine(ws.Dir, "missing.bin"), TrmEFirmwareType.bin);
+                Assert.True(Ui.WaitFor(() => result != null, 30));
+                Assert.NotEqual(0, result.ExitCode);
+            }
+        }
+
+        [Fact]
+        public void HardwareBootLoad_RunsTheFlashtoolInHwBoot_AndShowsAFailingExitCode()
+        {
+            using (Workspace ws = new Workspace())
+            using (FrmHardwareBootLoad frm = new FrmHardwareBootLoad())
+            {
+                frm.Show();
+                Ui.Field<ComboBox>(frm, "q_cboPorts").SelectedIndex = 4;
+                string sMessage = null;
+                Ui.Script(30, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
+                Ui.Call(frm, "TryLoad", Path.Combine(ws.Dir, "missing.fls"));
+                Assert.Contains("-mode=HWBOOT -ffserase -reset", Ui.Field<Process>(frm, "flashtool").StartInfo.Arguments);
+                Assert.True(Ui.WaitFor(() => sMessage != null, 30));
+                Assert.Equal("Error while running flashtool. Exit code: 2", sMessage);
+                Assert.True(Ui.WaitFor(() => !frm.Visible, 30));
+            }
+        }
+
+        /// <summary>
+        /// Opens the device update check from the main window and returns the result text.
+        /// </summary>
+        private static string CheckForUpdate(FrmMain frm, params Func<bool>[] afterResult)
+        {
+            string sDetails = null;
+            Func<bool>[] steps = new Func<bool>[afterResult.Length + 1];
+            steps[0] = () =>
+            {
+                TrmCheckFirmwareUpdate frmCheck = Ui.Open<TrmCheckFirmwareUpdate>();
+                if (frmCheck == null) return false;
+                string sText = Ui.Field<HtmlRichTextBox>(frmCheck, "q_rtbDetails").Text;
+                if (sText.Length == 0 || Ui.Field<Panel>(frmCheck, "q_pnlChecking").Visible) return false;
+                sDetails = sText;
+                return true;
+            };
+            Array.Copy(afterResult, 0, steps, 1, afterResult.Length);
+            Ui.Script(40, steps);
+            Ui.Call(frm, "h_lnkCheckForUpdates_Click", null, null);
+            return sDetails;
+        }
+
+        private static bool CloseCheck()
+        {
+            Ui.Open<TrmCheckFirmwareUpdate>().Close();
+            return true;
+        }
+
+        [Fact]
+        public void CheckForUpdate_ShowsTheNewerFirmware_DownloadUnpacksItAndStopsAtTheKeyCheck()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                int nPort = Workspace.FreePort();
+                ws.Plug(c_sOwned);
+                ws.ServeUpdates(nPort);
+                File.WriteAllBytes(Path.Combine(ws.Dir, "updates", "firmware", "T22_2.2.0.bin"), new byte[4096]);
+                File.WriteAllLines(Path.Combine(ws.Dir, "updates", "firmware", "countries.txt"), new[] { "Germany" });
+                string sZip = Path.Combine(ws.Dir, "download", "t22.zip");
+                Directory.CreateDirectory(Path.GetDirectoryName(sZip));
+                SetUpdateServers("http://127.0.0.1:" + nPort, "http://127.0.0.1:" + nPort);
+                try
+                {
+                    using (FrmMain frm = new FrmMain())
+                    {
+                        frm.Show();
+                        string sDetails = CheckForUpdate(frm,
+                            () => Ui.Click(Ui.Open<TrmCheckFirmwareUpdate>(), "h_btnDownload_Click"),
+                            () => Ui.ChooseFile(sZip),
+                            () => Ui.MessageBoxText() == "Download Complete. Do you want to load it to your device?",
+                            () => { Ui.AnswerMessageBox(DialogResult.Yes); return true; });
+                        Assert.Contains("T22 Device is NOT UP TO DATE", sDetails);
+                        Assert.Contains("Name: T22_2.2.0.bin", sDetails);
+                        Assert.Contains("Old Version: 2.1.0", sDetails);
+                        Assert.Contains("New Version: 2.2.0", sDetails);
+                        Assert.Contains(">Germany", sDetails);
+
+                        string sBin = Path.Combine(ws.Dir, "download", "T22_2.2.0.bin");
+                        Assert.Equal(4096, new FileInfo(sBin).Length);
+                        Assert.Equal(sBin, Ui.Field<TextBox>(frm, "q_tbFirmWare").Text);
+                        Assert.Contains("Error: Loading failed. Key does not exists.", Log(frm));
+                        frm.Close();
+                    }
+                }
+                finally
+                {
+                    RestoreUpdateServers();
+                    TrmCConfig.Set("KeyFilePath", "");
+                }
+            }
+        }
+
+        [Fact]
+        public void CheckForUpdate_UpToDate_FromTheFallbackServer_ErrorAndNoServer()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                int nPort = Workspace.FreePort();
+                string sDead = "http://127.0.0.1:" + Workspace.FreePort();
+                ws.Plug(c_sOwned);
+                ws.ServeUpdates(nPort);
+                try
+                {
+                    using (FrmMain frm = new FrmMain())
+                    {
+                        frm.Show();
+                        SetUpdateServers(sDead, "http://127.0.0.1:" + nPort);
+                        string sDetails = CheckForUpdate(frm, CloseCheck);
+                        Assert.Contains("Unable to Check For an Update", sDetails);
+                        Assert.Contains("No firmware is available.", sDetails);
+
+                        File.WriteAllBytes(Path.Combine(ws.Dir, "updates", "firmware", "T22_2.1.0.bin"), new byte[64]);
+                        sDetails = CheckForUpdate(frm, CloseCheck);
+                        Assert.Contains("T22 Device is UP TO DATE", sDetails);
+
+                        SetUpdateServers(sDead, sDead);
+                        string sMessage = null;
+                        Ui.Script(30, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
+                        Ui.Call(frm, "h_lnkCheckForUpdates_Click", null, null);
+                        Assert.Equal("Cannot connect to Pelvotra update server. Please check your internet connection.", sMessage);
+                        frm.Close();
+                    }
+                }
+                finally
+                {
+                    RestoreUpdateServers();
+                }
+            }
+        }
+    }
+}
