@@ -432,8 +432,8 @@ namespace Pelvotra.Manager
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             proc.StartInfo.FileName = sFileLocation;
 
-            // Firmware images (.fls) erase the file system before writing. Other file types are written
-            // (.bin) at a fixed address instead.
+            // Firmware images (.fls) erase the file system before writing. Other images (.bin) are
+            // written at a fixed address instead.
             if (Type == TrmEFirmwareType.fls)
             {
                 proc.StartInfo.Arguments =

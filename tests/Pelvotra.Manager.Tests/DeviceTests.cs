@@ -12,13 +12,6 @@ namespace Pelvotra.Manager.Tests
     /// </summary>
     public class DeviceTests
     {
-        private const string c_sOwned = "{\"owner\": true}";
-
-        private static string Log(FrmMain frm)
-        {
-            return Ui.Field<RichTextBox>(frm, "q_rtbLogs").Text;
-        }
-
         private static DataTable Devices(FrmMain frm)
         {
             return Ui.Field<DataTable>(frm, "m_dtDeviceList");
@@ -33,8 +26,8 @@ namespace Pelvotra.Manager.Tests
                 using (FrmMain frm = new FrmMain())
                 {
                     frm.Show();
-                    Assert.Contains("Pelvotra Port Found: " + sPort, Log(frm));
-                    Assert.Contains("1 Pelvotra/s found...", Log(frm));
+                    Assert.Contains("Pelvotra Port Found: " + sPort, Ui.Log(frm));
+                    Assert.Contains("1 Pelvotra/s found...", Ui.Log(frm));
                     Assert.Equal(Workspace.Imei(sPort), Devices(frm).Rows[0]["TrmDC_DeviceIMEI"]);
                     Assert.Contains("\"owner\": true", ws.DeviceState(sPort));
                     frm.Close();
@@ -55,7 +48,7 @@ namespace Pelvotra.Manager.Tests
                     using (FrmMain frm = new FrmMain())
                     {
                         frm.Show();
-                        Assert.Contains("1 Pelvotra/s found...", Log(frm));
+                        Assert.Contains("1 Pelvotra/s found...", Ui.Log(frm));
                         Assert.Equal("Unknown", Devices(frm).Rows[0]["TrmDC_DeviceIMEI"]);
                         Assert.Contains("\"owner\": false", ws.DeviceState(sPort));
                         frm.Close();
@@ -73,12 +66,12 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                ws.Plug(c_sOwned);
+                ws.Plug(Workspace.Owned);
                 using (FrmMain frm = new FrmMain())
                 {
                     frm.Show();
                     Assert.Equal(1, Devices(frm).Rows.Count);
-                    string sSecond = ws.Plug(c_sOwned);
+                    string sSecond = ws.Plug(Workspace.Owned);
                     Ui.Call(frm, "h_lnkRefresh_LinkClicked", frm, null);
                     Assert.Equal(2, Devices(frm).Rows.Count);
                     Assert.Equal(Workspace.Imei(sSecond), Devices(frm).Rows[1]["TrmDC_DeviceIMEI"]);
@@ -92,7 +85,7 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                string sPort = ws.Plug(c_sOwned);
+                string sPort = ws.Plug(Workspace.Owned);
                 using (FrmMain frm = new FrmMain())
                 {
                     frm.Show();
@@ -120,7 +113,7 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                ws.Plug(c_sOwned);
+                ws.Plug(Workspace.Owned);
                 using (FrmMain frm = new FrmMain())
                 {
                     frm.Show();
@@ -133,14 +126,14 @@ namespace Pelvotra.Manager.Tests
                         return true;
                     };
                     Ui.Script(30,
-                        send("Version"), () => Log(frm).Contains("Received: T22: Firmware: 2.1.0"),
-                        send("Info,11"), () => Log(frm).Contains("Received: Info 11, Batt:4100mV"),
-                        send("Debug,On"), () => Log(frm).Contains("DEBUG: GPS fix 3D"),
+                        send("Version"), () => Ui.Log(frm).Contains("Received: T22: Firmware: 2.1.0"),
+                        send("Info,11"), () => Ui.Log(frm).Contains("Received: Info 11, Batt:4100mV"),
+                        send("Debug,On"), () => Ui.Log(frm).Contains("DEBUG: GPS fix 3D"),
                         () => { Ui.Open<FrmCommand>().Close(); return true; });
                     Ui.Call(frm, "h_lnkSendCmd_LinkClicked", frm, null);
-                    Assert.Contains("Sent: $PFST,Version", Log(frm));
-                    Assert.Contains("Sent: $PFST,Info,11", Log(frm));
-                    Assert.Contains("DEBUG: GPS fix 3D", Log(frm));
+                    Assert.Contains("Sent: $PFST,Version", Ui.Log(frm));
+                    Assert.Contains("Sent: $PFST,Info,11", Ui.Log(frm));
+                    Assert.Contains("DEBUG: GPS fix 3D", Ui.Log(frm));
                     frm.Close();
                 }
             }
@@ -151,7 +144,7 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                string sPort = ws.Plug(c_sOwned);
+                string sPort = ws.Plug(Workspace.Owned);
                 string sConfig = Path.Combine(ws.Dir, "places.cfg");
                 File.WriteAllLines(sConfig, new[] { "// two places", "AddPlace,Home,52.520008,13.404954", "PAUSE 1", "$PFST,AddPlace,Office,48.137154,11.576124" });
                 using (FrmMain frm = new FrmMain())
@@ -160,11 +153,11 @@ namespace Pelvotra.Manager.Tests
                     Ui.Field<TextBox>(frm, "q_tbConfig").Text = sConfig;
                     DateTime dtStart = DateTime.Now;
                     Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
-                    Assert.True(Ui.WaitFor(() => Log(frm).Contains("Configuration Load Completed."), 20));
+                    Assert.True(Ui.WaitFor(() => Ui.Log(frm).Contains("Configuration Load Completed."), 20));
                     Assert.True(DateTime.Now - dtStart >= TimeSpan.FromSeconds(1));
-                    Assert.Contains("Loading Configuration: $PFST,AddPlace,Home,52.520008,13.404954", Log(frm));
-                    Assert.Contains("Configuration Response: AddPlace: Home stored", Log(frm));
-                    Assert.Contains("Configuration Response: AddPlace: Office stored", Log(frm));
+                    Assert.Contains("Loading Configuration: $PFST,AddPlace,Home,52.520008,13.404954", Ui.Log(frm));
+                    Assert.Contains("Configuration Response: AddPlace: Home stored", Ui.Log(frm));
+                    Assert.Contains("Configuration Response: AddPlace: Office stored", Ui.Log(frm));
                     Assert.Contains("\"Office\"", ws.DeviceState(sPort));
 
                     Ui.Field<TextBox>(frm, "q_tbConfig").Text = Path.Combine(ws.Dir, "missing.cfg");
@@ -191,7 +184,7 @@ namespace Pelvotra.Manager.Tests
                     Ui.Field<TextBox>(frm, "q_tbConfig").Text = sConfig;
                     Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
                     Ui.WaitFor(() => false, 2);
-                    Assert.DoesNotContain("Loading Configuration Started...", Log(frm));
+                    Assert.DoesNotContain("Loading Configuration Started...", Ui.Log(frm));
                     Assert.Contains("\"places\": []", ws.DeviceState(sPort));
                     frm.Close();
                 }
@@ -203,7 +196,7 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                ws.Plug(c_sOwned);
+                ws.Plug(Workspace.Owned);
                 string sConfig = Path.Combine(ws.Dir, "du.cfg");
                 File.WriteAllLines(sConfig, new[] { "AddPlace,Home,52.520008,13.404954", "DU,1", "AddPlace,Office,48.137154,11.576124" });
                 using (FrmMain frm = new FrmMain())
@@ -211,8 +204,8 @@ namespace Pelvotra.Manager.Tests
                     frm.Show();
                     Ui.Field<TextBox>(frm, "q_tbConfig").Text = sConfig;
                     Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
-                    Assert.True(Ui.WaitFor(() => Log(frm).Contains("Configuration Load Completed."), 20));
-                    Assert.Contains("Command DU,1 executed. PC Owner might have been deleted.", Log(frm));
+                    Assert.True(Ui.WaitFor(() => Ui.Log(frm).Contains("Configuration Load Completed."), 20));
+                    Assert.Contains("Command DU,1 executed. PC Owner might have been deleted.", Ui.Log(frm));
                     frm.Close();
                 }
             }
@@ -223,7 +216,7 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                string sPort = ws.Plug(c_sOwned);
+                string sPort = ws.Plug(Workspace.Owned);
                 try
                 {
                     using (FrmMain frm = new FrmMain())
@@ -242,7 +235,7 @@ namespace Pelvotra.Manager.Tests
                         Ui.Call(frm, "h_tspSettingsMenu_Click", null, EventArgs.Empty);
                         Assert.Equal("False", TrmCConfig.GetValue("AutoDetect"));
                         Assert.Equal(sPort, TrmCConfig.GetValue("ComPort"));
-                        string sLog = Log(frm);
+                        string sLog = Ui.Log(frm);
                         Assert.Contains("Searching Devices...", sLog.Substring(sLog.IndexOf("1 Pelvotra/s found...")));
                         Assert.Equal(1, Devices(frm).Rows.Count);
                         frm.Close();
@@ -300,7 +293,7 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                string sPort = ws.Plug(c_sOwned);
+                string sPort = ws.Plug(Workspace.Owned);
                 TrmCDevice dev = new TrmCDevice(sPort);
                 dev.SerialPort.Open();
                 using (DeviceConfiguration conf = new DeviceConfiguration(dev))

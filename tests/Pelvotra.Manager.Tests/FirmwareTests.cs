@@ -14,13 +14,6 @@ namespace Pelvotra.Manager.Tests
     /// </summary>
     public class FirmwareTests
     {
-        private const string c_sOwned = "{\"owner\": true}";
-
-        private static string Log(FrmMain frm)
-        {
-            return Ui.Field<RichTextBox>(frm, "q_rtbLogs").Text;
-        }
-
         /// <summary>
         /// Points the device-update servers of the config at the given addresses.
         /// </summary>
@@ -48,7 +41,7 @@ namespace Pelvotra.Manager.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                ws.Plug(c_sOwned);
+                ws.Plug(Workspace.Owned);
                 string sFirmware = Path.Combine(ws.Dir, "T22_2.2.0.bin");
                 File.WriteAllBytes(sFirmware, new byte[1024]);
                 using (FrmMain frm = new FrmMain())
@@ -56,12 +49,12 @@ namespace Pelvotra.Manager.Tests
                     frm.Show();
                     Ui.Field<TextBox>(frm, "q_tbFirmWare").Text = sFirmware;
                     Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
-                    Assert.Contains("Error: Loading failed. Key does not exists.", Log(frm));
+                    Assert.Contains("Error: Loading failed. Key does not exists.", Ui.Log(frm));
 
                     File.WriteAllBytes(Path.Combine(ws.Dir, "Key.keyx"), new byte[] { 0x13, 0x57, 0x9B, 0xDF, 0x02, 0x46 });
                     Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
-                    Assert.Contains("Error: Loading failed due to corrupted key file.", Log(frm));
-                    Assert.DoesNotContain("Loading firmware", Log(frm));
+                    Assert.Contains("Error: Loading failed due to corrupted key file.", Ui.Log(frm));
+                    Assert.DoesNotContain("Loading firmware", Ui.Log(frm));
                     frm.Close();
                 }
             }
@@ -169,7 +162,7 @@ namespace Pelvotra.Manager.Tests
             using (Workspace ws = new Workspace())
             {
                 int nPort = Workspace.FreePort();
-                ws.Plug(c_sOwned);
+                ws.Plug(Workspace.Owned);
                 ws.ServeUpdates(nPort);
                 File.WriteAllBytes(Path.Combine(ws.Dir, "updates", "firmware", "T22_2.2.0.bin"), new byte[4096]);
                 File.WriteAllLines(Path.Combine(ws.Dir, "updates", "firmware", "countries.txt"), new[] { "Germany" });
@@ -195,7 +188,7 @@ namespace Pelvotra.Manager.Tests
                         string sBin = Path.Combine(ws.Dir, "download", "T22_2.2.0.bin");
                         Assert.Equal(4096, new FileInfo(sBin).Length);
                         Assert.Equal(sBin, Ui.Field<TextBox>(frm, "q_tbFirmWare").Text);
-                        Assert.Contains("Error: Loading failed. Key does not exists.", Log(frm));
+                        Assert.Contains("Error: Loading failed. Key does not exists.", Ui.Log(frm));
                         frm.Close();
                     }
                 }
@@ -214,7 +207,7 @@ namespace Pelvotra.Manager.Tests
             {
                 int nPort = Workspace.FreePort();
                 string sDead = "http://127.0.0.1:" + Workspace.FreePort();
-                ws.Plug(c_sOwned);
+                ws.Plug(Workspace.Owned);
                 ws.ServeUpdates(nPort);
                 try
                 {

@@ -87,7 +87,7 @@ namespace Pelvotra.Manager.Tests
             {
                 int nPort = Workspace.FreePort();
                 string sSite = TrmCConfig.GetValue("FTPSite");
-                string sPort = ws.Plug("{\"owner\": true}");
+                string sPort = ws.Plug(Workspace.Owned);
                 Workspace.Run("ftp", ws.Dir, nPort.ToString());
                 TrmCConfig.Set("FTPSite", "ftp://127.0.0.1:" + nPort);
                 try
@@ -97,7 +97,7 @@ namespace Pelvotra.Manager.Tests
                         frm.Show();
                         Assert.Equal("T22 debug log successfully sent to Pelvotra Support.",
                             MessageOf(() => Ui.Call(frm, "h_mnuSendDebugLog_Click", null, EventArgs.Empty), DialogResult.OK, 60));
-                        Assert.Contains("DEBUG: GPS fix 3D, 9 satellites", Ui.Field<RichTextBox>(frm, "q_rtbLogs").Text);
+                        Assert.Contains("DEBUG: GPS fix 3D, 9 satellites", Ui.Log(frm));
                         string sSaved = File.ReadAllText(ws.LogFile("T22DebugFile"));
                         Assert.Contains("DEBUG: debug output off", sSaved);
                         string[] asUploaded = Directory.GetFiles(Path.Combine(ws.Dir, "ftp"), "T22 Debug " + Workspace.Imei(sPort) + " *.txt");

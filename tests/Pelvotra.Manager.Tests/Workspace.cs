@@ -22,6 +22,10 @@ namespace Pelvotra.Manager.Tests
         /// </summary>
         private static int s_nNextPort = 10;
         public static readonly string Root = FindRoot();
+        /// <summary>
+        /// Device state of a T22 that already has this PC as its owner.
+        /// </summary>
+        public const string Owned = "{\"owner\": true}";
         private readonly string m_sOldDirectory = Environment.CurrentDirectory;
         public readonly string Dir;
 
@@ -150,6 +154,14 @@ namespace Pelvotra.Manager.Tests
         {
             frm.BeginInvoke((MethodInvoker)delegate { Call(frm, sHandler, null, EventArgs.Empty); });
             return true;
+        }
+
+        /// <summary>
+        /// The text of the main window's log.
+        /// </summary>
+        public static string Log(FrmMain frm)
+        {
+            return Field<RichTextBox>(frm, "q_rtbLogs").Text;
         }
 
         /// <summary>
