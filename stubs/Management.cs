@@ -62,11 +62,6 @@ namespace System.Management
             m_instances = instances;
         }
 
-        public int Count
-        {
-            get { return m_instances.Count; }
-        }
-
         public IEnumerator GetEnumerator()
         {
             return m_instances.GetEnumerator();

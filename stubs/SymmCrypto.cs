@@ -7,13 +7,10 @@ namespace Pelvotra.Manager
 {
     public class SymmCrypto
     {
-        public enum SymmProvEnum { DES, RC2, Rijndael }
-
-        private readonly SymmProvEnum m_eProvider;
+        public enum SymmProvEnum { DES }
 
         public SymmCrypto(SymmProvEnum eProvider)
         {
-            m_eProvider = eProvider;
         }
 
         /// <summary>
