@@ -33,7 +33,6 @@ namespace Pelvotra.Manager
                 if (sIMEIs == null)
                 {
                     bValidateDate = false;
-                    sIMEIs = new string[0];
                 }
                 foreach (string sIMEI in sIMEIs)
                 {

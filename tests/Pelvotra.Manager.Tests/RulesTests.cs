@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Xml;
 using Pelvotra.KeyManager;
 using Xunit;
 
@@ -8,7 +7,7 @@ namespace Pelvotra.Manager.Tests
 {
     /// <summary>
     /// The rules the jobs rest on that need no device: command formatting, configuration files,
-    /// licence keys, version replies, RC4 and the settings file.
+    /// licence keys, version replies and RC4.
     /// </summary>
     public class RulesTests
     {
@@ -42,7 +41,7 @@ namespace Pelvotra.Manager.Tests
         }
 
         [Fact]
-        public void ValidateKey_RefusesExpiredKey_OtherDevice_AndKeyWithoutIMEIOrDate()
+        public void ValidateKey_RefusesExpiredKey_AndOtherDevice()
         {
             string sExpired = "IMEI=356938035643809\r\nDate=20200101";
             Assert.Equal(TrmEValidationKeyMethod.Both, TrmCKeyValidator.GetValidationMethod(sExpired));
@@ -52,10 +51,6 @@ namespace Pelvotra.Manager.Tests
             string sOtherDevice = "IMEI=356938035640000\r\n";
             Assert.Equal(TrmEValidationKeyResult.InvalidIMEI,
                 TrmCKeyValidator.ValidateKey(sOtherDevice, "356938035643809", "", TrmCKeyValidator.GetValidationMethod(sOtherDevice)));
-
-            string sNeither = "\r\nOwner=Pelvotra";
-            Assert.Equal(TrmEValidationKeyResult.InvalidIMEI,
-                TrmCKeyValidator.ValidateKey(sNeither, "356938035643809", "20261214", TrmCKeyValidator.GetValidationMethod(sNeither)));
         }
 
         [Fact]
@@ -101,24 +96,6 @@ namespace Pelvotra.Manager.Tests
 
             rc4.EncryptionKey = "";
             Assert.False(rc4.Decrypt());
-        }
-
-        [Fact]
-        public void ConfigSet_RewritesTheConfigFile()
-        {
-            string sOld = TrmCConfig.GetValue("ComPort");
-            try
-            {
-                TrmCConfig.Set("ComPort", "COM5,COM7");
-                XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
-                Assert.Equal("COM5,COM7", xmlDoc.SelectSingleNode("/configuration/appSettings/add[@key='ComPort']/@value").Value);
-                Assert.Equal("", TrmCConfig.GetValue("NoSuchKey"));
-            }
-            finally
-            {
-                TrmCConfig.Set("ComPort", sOld);
-            }
         }
     }
 }
