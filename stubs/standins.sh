@@ -105,7 +105,8 @@ case "${1:-}" in
     RUN=$(mktemp -d)
     up "$RUN"
     trap 'down "$RUN"; rm -rf "$RUN"' EXIT
-    DISPLAY=$(cat "$RUN/display") MONO_IOMAP=all dotnet test "$ROOT/tests/Pelvotra.Manager.Tests" --logger "console;verbosity=normal"
+    # A file dialog whose last folder is gone falls back to the desktop folder.
+    DISPLAY=$(cat "$RUN/display") XDG_DESKTOP_DIR="$RUN" MONO_IOMAP=all dotnet test "$ROOT/tests/Pelvotra.Manager.Tests" --logger "console;verbosity=normal"
     ;;
   *) sed -n '2,10p' "$0"; exit 2 ;;
 esac

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -212,27 +213,44 @@ namespace Pelvotra.Manager.Tests
         }
 
         [Fact]
-        public void Settings_ChosenPortsAreSaved_AndTheListIsRefreshed()
+        public void Settings_ShowsTheConfig_SavesTheChanges_AndRefreshesTheList()
         {
             using (Workspace ws = new Workspace())
             {
                 string sPort = ws.Plug(Workspace.Owned);
+                File.WriteAllText(Path.Combine(ws.Dir, "COM5"), "");
+                string sPassword = TrmCConfig.GetValue("DevicePassword");
+                TrmCConfig.Set("ComPort", "COM5");
                 try
                 {
                     using (FrmMain frm = new FrmMain())
                     {
                         frm.Show();
+                        string sShownPassword = null;
+                        bool bShownAutoDetect = false;
+                        string sShownChecked = null;
                         Ui.Script(20, () =>
                         {
                             FrmSettings frmSettings = Ui.Open<FrmSettings>();
                             if (frmSettings == null) return false;
-                            Ui.Field<CheckBox>(frmSettings, "q_ckbAutoDetect").Checked = false;
+                            TextBox tbPassword = Ui.Field<TextBox>(frmSettings, "q_tbDevicePwd");
+                            CheckBox ckbAutoDetect = Ui.Field<CheckBox>(frmSettings, "q_ckbAutoDetect");
                             CheckedListBox cklbPorts = Ui.Field<CheckedListBox>(frmSettings, "q_cklbPorts");
+                            sShownPassword = tbPassword.Text;
+                            bShownAutoDetect = ckbAutoDetect.Checked;
+                            sShownChecked = string.Join(",", cklbPorts.CheckedItems.Cast<string>());
+                            tbPassword.Text = "4321";
+                            ckbAutoDetect.Checked = false;
+                            cklbPorts.SetItemChecked(cklbPorts.Items.IndexOf("COM5"), false);
                             cklbPorts.SetItemChecked(cklbPorts.Items.IndexOf(sPort), true);
                             Ui.Call(frmSettings, "h_btnSave_Click", null, EventArgs.Empty);
                             return true;
                         });
                         Ui.Call(frm, "h_tspSettingsMenu_Click", null, EventArgs.Empty);
+                        Assert.Equal(sPassword, sShownPassword);
+                        Assert.True(bShownAutoDetect);
+                        Assert.Equal("COM5", sShownChecked);
+                        Assert.Equal("4321", TrmCConfig.GetValue("DevicePassword"));
                         Assert.Equal("False", TrmCConfig.GetValue("AutoDetect"));
                         Assert.Equal(sPort, TrmCConfig.GetValue("ComPort"));
                         string sLog = Ui.Log(frm);
@@ -243,6 +261,7 @@ namespace Pelvotra.Manager.Tests
                 }
                 finally
                 {
+                    TrmCConfig.Set("DevicePassword", sPassword);
                     TrmCConfig.Set("AutoDetect", "True");
                     TrmCConfig.Set("ComPort", "");
                 }
@@ -261,6 +280,7 @@ namespace Pelvotra.Manager.Tests
                     frm.Show();
                     int nRows = -1;
                     bool bEmptyRefused = false;
+                    string sMessage = null;
                     Ui.Script(30, () =>
                     {
                         frmConfig frmLocations = Ui.Open<frmConfig>();
@@ -272,15 +292,19 @@ namespace Pelvotra.Manager.Tests
                         CancelEventArgs cea = new CancelEventArgs();
                         Ui.Call(frmLocations, "txtConfigName_Validating", txtName, cea);
                         bEmptyRefused = cea.Cancel;
-                        DeviceConfiguration conf = Ui.Field<DeviceConfiguration>(frmLocations, "_configuration");
-                        conf.Name = "Trip";
-                        conf.SaveToFile(sFile);
-                        frmLocations.Close();
-                        return true;
-                    });
+                        // Mono's binding clears Cancel when it writes on validation, so the
+                        // empty name is checked through the handler; "Trip" is written as Save
+                        // would write it.
+                        txtName.Text = "Trip";
+                        return frmLocations.ValidateChildren() && Ui.Click(frmLocations, "btnSave_Click");
+                    },
+                        () => Ui.ChooseFile(sFile),
+                        () => (sMessage = Ui.MessageBoxText()) != null,
+                        () => { Ui.AnswerMessageBox(DialogResult.OK); return true; });
                     Ui.Call(frm, "saveDeviceConfigurationsToolStripMenuItem_Click", null, EventArgs.Empty);
                     Assert.Equal(1, nRows);
                     Assert.True(bEmptyRefused);
+                    Assert.Equal("Configuration File Saved.", sMessage);
                     Assert.Equal(new[] { "//T22 Custom Locations Configuration File", "//Configuration Name: Trip", "$PFST,AddPlace,Home,52.520008,13.404954" },
                         File.ReadAllLines(sFile));
                     frm.Close();
