@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
@@ -141,7 +142,7 @@ namespace Pelvotra.Manager
                   if (pair.Value.IsActive)
                   {
                      //$PFST,AddPlace,<name>,<latitude>,<longitude>
-                     row = "$PFST,AddPlace," + pair.Value.Name + "," + pair.Value.Latitude + "," + pair.Value.Longitude;
+                     row = "$PFST,AddPlace," + pair.Value.Name + "," + pair.Value.Latitude.ToString(CultureInfo.InvariantCulture) + "," + pair.Value.Longitude.ToString(CultureInfo.InvariantCulture);
                      outFile.WriteLine(row);
                   }
                }
@@ -180,9 +181,10 @@ namespace Pelvotra.Manager
       #endregion
 
       /// <summary>
-      /// Timer callback. It parses the buffered reply with the extractor chosen by _status. Status
-      /// becomes Complete even when nothing matched, in which case the matching Has flag is false.
-      /// An empty buffer gives NoResponseReceived instead.
+      /// Timer callback. It parses the buffered reply with the extractor chosen by _status and
+      /// empties the buffer, so the next request parses only its own reply. Status becomes Complete
+      /// even when nothing matched, in which case the matching Has flag is false. An empty buffer
+      /// gives NoResponseReceived instead.
       /// </summary>
       private void GetConfiguration(Object state)
       {
@@ -202,6 +204,7 @@ namespace Pelvotra.Manager
                   break;
             }
             _status = CommandStatus.Complete;
+            _strResponse.Length = 0;
          }
          else
          {
@@ -212,12 +215,13 @@ namespace Pelvotra.Manager
       private bool ExtractDeviceUsers(string response)
       {
          MatchCollection mc = _rgxDeviceUsers.Matches(response);
+         _deviceUsers.Clear();
          if (mc.Count > 0)
          {
             foreach (Match m in mc)
             {
                DeviceUser du = new DeviceUser(m.Groups["Number"].Value, m.Groups["Level"].Value);
-               // Users are keyed by the slot the device reports. A slot already in the dictionary
+               // Users are keyed by the slot the device reports. A slot that this reply repeats
                // makes Add throw.
                _deviceUsers.Add(Int32.Parse(m.Groups["Slot"].Value), du);
             }
@@ -229,11 +233,12 @@ namespace Pelvotra.Manager
       private bool ExtractUserSettings(string response)
       {
          MatchCollection mc = _rgxUserSettings.Matches(response);
+         _userSettings.Clear();
          if (mc.Count > 0)
          {
             foreach (Match m in mc)
             {
-               // A setting name already present makes Add throw.
+               // A setting name that this reply repeats makes Add throw.
                _userSettings.Add(m.Groups["Setting"].Value, m.Groups["Value"].Value);
             }
             return true;
@@ -246,6 +251,7 @@ namespace Pelvotra.Manager
       private bool ExtractCustomLocations(string response)
       {
          MatchCollection mc = _rgxCustomLocations.Matches(response);
+         _customLocations.Clear();
          if (mc.Count > 0)
          {
             // Places are keyed by match order in this reply, starting at 0, so the third match
@@ -256,8 +262,8 @@ namespace Pelvotra.Manager
                // Only a Status group of exactly "0050" marks a place active. SaveToFile exports
                // active places only.
                bool active = (m.Groups["Status"].Value == "0050");
-               // Decimal.Parse uses the current culture's number format.
-               Location loc = new Location(m.Groups["Name"].Value, Decimal.Parse(m.Groups["Latitude"].Value), Decimal.Parse(m.Groups["Longitude"].Value), active);
+               // The device writes coordinates with a decimal point, whatever the PC's culture.
+               Location loc = new Location(m.Groups["Name"].Value, Decimal.Parse(m.Groups["Latitude"].Value, CultureInfo.InvariantCulture), Decimal.Parse(m.Groups["Longitude"].Value, CultureInfo.InvariantCulture), active);
                _customLocations.Add(count, loc);
                count++;
             }

@@ -44,11 +44,12 @@ namespace Pelvotra.Manager
                     continue;
                 }
                 String sTemp = sCommand;
-                if (sCommand.IndexOf("$PFST") != -1)
+                int nPrefix = sCommand.IndexOf("$PFST");
+                if (nPrefix != -1)
                 {
-                    // Drops six characters, so "$PFST,A,1" becomes "A,1" and the prefix is not
-                    // doubled.
-                    sTemp = sCommand.Remove(0, 6);
+                    // Drops the prefix, its comma and what stands before it, so "  $PFST,A,1"
+                    // becomes "A,1" and the prefix is not doubled.
+                    sTemp = sCommand.Substring(Math.Min(sCommand.Length, nPrefix + 6));
                 }
                 sList.Add("$PFST," + sTemp + Environment.NewLine);
             }

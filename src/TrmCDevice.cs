@@ -473,10 +473,11 @@ namespace Pelvotra.Manager
             }
 
 
-            // SendCommand's handler is detached so that replies during a configuration run only
-            // advance the configuration sequence.
+            // SendCommand's handlers, the DEBUG one too, are detached so that replies during a
+            // configuration run only advance the configuration sequence.
             m_spPort.DataReceived -= new SerialDataReceivedEventHandler(h_SendCommand_DataReceived);
             m_spPort.DataReceived -= new SerialDataReceivedEventHandler(h_ConfigLoad_DataReceived);
+            m_spPort.DataReceived -= new SerialDataReceivedEventHandler(h_SendCommandDebug_DataReceived);
 
             m_spPort.DataReceived += new SerialDataReceivedEventHandler(h_ConfigLoad_DataReceived);
 
@@ -720,7 +721,7 @@ namespace Pelvotra.Manager
             if (e.EventType == SerialData.Chars)
             {
                 Byte[] dataByteArray = new Byte[m_spPort.BytesToRead];
-                m_spPort.Read(dataByteArray, 0, m_spPort.BytesToRead);
+                m_spPort.Read(dataByteArray, 0, dataByteArray.Length);
                 
 
                 // The bytes are decoded as ISO-8859-1 first. In Unicode mode this result is then
@@ -735,7 +736,7 @@ namespace Pelvotra.Manager
                     ArrayList test = new ArrayList();
 
 
-                    int index = 0;
+                    int index = -1;
 
                     // This scans back from the end until it reaches the last zero byte. The bytes
                     // after that zero are taken as single-byte ASCII text that was appended to a
@@ -750,8 +751,8 @@ namespace Pelvotra.Manager
                         }
                         test.Add(temp[i]);
                     }
-                    // Bytes 0..index hold the UTF-16 part. If no zero byte is found, index stays 0
-                    // and a single byte is kept.
+                    // Bytes 0..index hold the UTF-16 part. If no zero byte is found, index stays -1
+                    // and the whole reply is taken as the ASCII tail.
                     Byte[] arrayOfBytes = new Byte[index + 1];
                     Byte[] test3 = new byte[test.Count];
 
@@ -904,8 +905,8 @@ namespace Pelvotra.Manager
 
 
                    // A DU command mid-sequence waits about 2.5 s, reports a warning, raises
-                   // completion and returns early. This happens only when a response subscriber
-                   // exists.
+                   // completion and returns early. Without a response subscriber the wait ends
+                   // and the sequence goes on.
                    if ((sStringToSend.ToUpper().StartsWith("$PFST,DU,")) || (sStringToSend.ToUpper().StartsWith("DU,")) )
                    {
                        while (nTriesBeforeExit <= 10)
@@ -929,9 +930,9 @@ namespace Pelvotra.Manager
                                    {
                                        ConfigurationLoad_Completed(this, null);                                       
                                    }
-                                   nTriesBeforeExit++;
                                    return;
                                }
+                               nTriesBeforeExit++;
                            }
                        }
                    }                

@@ -189,6 +189,8 @@ namespace Pelvotra.Manager
             }
             catch (Exception)
             {
+                if (m_spPort.IsOpen)
+                    m_spPort.Close();
                 return false;
             }
         }
@@ -246,6 +248,8 @@ namespace Pelvotra.Manager
             }
             catch (Exception)
             {
+                if (m_spPort.IsOpen)
+                    m_spPort.Close();
                 return false;
             }
         }
@@ -345,7 +349,7 @@ namespace Pelvotra.Manager
         void h_VersionData_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
                 byte[] bBuffer = new byte[m_spPort.BytesToRead];
-                m_spPort.Read(bBuffer, 0, m_spPort.BytesToRead);
+                m_spPort.Read(bBuffer, 0, bBuffer.Length);
                 if (bool.Parse(TrmCConfig.GetValue("UnicodeModeOn")))
                 {
                     m_sVersionResponse = Encoding.Unicode.GetString(bBuffer);
@@ -370,6 +374,7 @@ namespace Pelvotra.Manager
             m_devCurrentDevice = dev;
             m_spPort = m_devCurrentDevice.SerialPort;
             int nWaitVersionCounterTTL = 0;
+            m_bBatterDataRecieved = false;
             string sBatterInfoCmd = "$PFST,Info,11\r\n";
             if (m_spPort == null) return false;
 
@@ -398,6 +403,7 @@ namespace Pelvotra.Manager
                     System.Windows.Forms.Application.DoEvents();
                     if (nWaitVersionCounterTTL >= m_nWaitBatteryTimeout)
                     {
+                        m_devCurrentDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_BatteryData_DataReceived);
                         if (m_spPort.IsOpen)
                             m_spPort.Close();
                         return false;
@@ -427,6 +433,7 @@ namespace Pelvotra.Manager
             }
             catch (Exception e)
             {
+                m_devCurrentDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_BatteryData_DataReceived);
                 throw e;
             }
         }
@@ -439,7 +446,8 @@ namespace Pelvotra.Manager
 
         public void Dispose()
         {
-            m_spPort.Close();
+            if (m_spPort != null)
+                m_spPort.Close();
             m_spPort = null;
             
         }
