@@ -255,7 +255,7 @@ namespace Pelvotra.Manager
             if(flashtool != null && flashtool.HasExited == false)
             {
                 SystemParametersInfo(0x2001, 0, 0, 0x0003);
-                ShowWindowAsync(flashtool.Handle, WS_SHOWNORMAL);
+                ShowWindowAsync(flashtool.MainWindowHandle, WS_SHOWNORMAL);
                 SetForegroundWindow(flashtool.MainWindowHandle);
                 SystemParametersInfo(0x2001, 200000, 200000, 0x0003);
             }
@@ -531,7 +531,16 @@ namespace Pelvotra.Manager
           {
             flashtool.StartInfo.Arguments = "\"" + flashFilePath.ToString() + "\"" + " -speed=921600 -port=" + m_sPortNumberValue + " -mode=HWBOOT -addr=0xf00000 -reset";
           }
-          flashtool.Start();
+          try
+          {
+            flashtool.Start();
+          }
+          catch (Exception ex)
+          {
+            flashtool = null;
+            MessageBox.Show("Error while running flashtool. " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return;
+          }
           flashtool.EnableRaisingEvents = true;
         }
 

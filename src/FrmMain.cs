@@ -868,7 +868,7 @@ namespace Pelvotra.Manager
                 m_devCurrentDevLoad.SerialPort.Close();
             }
 
-            if (m_devCurrentDevLoad != null)
+            if (m_devCurrentSelected != null)
             {
                 m_devCurrentSelected.SerialPort.Close();
             }
@@ -985,9 +985,12 @@ namespace Pelvotra.Manager
                     Thread.Sleep(5000);
                 }
             }
-            catch (Exception)
+            catch (ThreadAbortException)
             {
                 Thread.ResetAbort();
+            }
+            catch (Exception)
+            {
             }
         }
 
@@ -1012,9 +1015,12 @@ namespace Pelvotra.Manager
                     Thread.Sleep(5000);
                 }
             }
-            catch (Exception)
+            catch (ThreadAbortException)
             {
                 Thread.ResetAbort();
+            }
+            catch (Exception)
+            {
             }
         }
 
@@ -1191,7 +1197,6 @@ namespace Pelvotra.Manager
                         if (Regex.IsMatch(line, Resources.Regex_DeviceName))
                         {
                             nConnectedDevice++;
-                            break;
                         }
                     }
                     if (nConnectedDevice != m_nDeviceCount && !m_bListDevicesCalled)

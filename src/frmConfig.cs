@@ -134,7 +134,7 @@ namespace Pelvotra.Manager
             if (worker.CancellationPending)
             {
                 // Setting e.Cancel makes e.Cancelled true in the completed handler. Cancellation
-                // is only looked at here, before the request is sent.
+                // is looked at here, before the request is sent, and again while polling.
                 e.Cancel = true;
                 return;
             }
@@ -148,7 +148,12 @@ namespace Pelvotra.Manager
             {
                 // This polls up to 101 times (0 through 100) with a 100 ms sleep each time, so the
                 // wait tops out at about 10 seconds. The loop stops early once HasCustomLocations
-                // turns true.
+                // turns true, or when the form is closed.
+                if (worker.CancellationPending)
+                {
+                    e.Cancel = true;
+                    return;
+                }
                 bgwConfig.ReportProgress(worker_count);
                 Thread.Sleep(100);
             }
