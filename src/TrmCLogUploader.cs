@@ -270,7 +270,7 @@ namespace Pelvotra.Manager
             // generate the datetimestamp(year-month-day-hh-mm-sec)
             string sDateTimeStamp;
             // Local time is used, so the stamp follows the machine's clock and time zone.
-            sDateTimeStamp = DateTime.Now.ToString("yyyyMMddhhmmss");
+            sDateTimeStamp = DateTime.Now.ToString("yyyyMMddHHmmss");
 
             // generate the filename for uploading
             string sFTPFileNameGenerate = sExecutingVersion + " " + sCPUId + " " + sDateTimeStamp;

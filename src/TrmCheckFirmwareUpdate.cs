@@ -187,7 +187,7 @@ namespace Pelvotra.Manager
                     }
                 }
 
-                string serverUrl = ConfigurationManager.AppSettings["FirmwareUpdateServer"].ToString();
+                string serverUrl = Convert.ToString(ConfigurationManager.AppSettings["FirmwareUpdateServer"]);
                 string requestUrl = Path.Combine(serverUrl, hexEncodedString.ToString());
                 string responseXml = string.Empty;
 
@@ -210,7 +210,7 @@ namespace Pelvotra.Manager
                 }
                 catch (Exception)
                 {
-                    serverUrl = ConfigurationManager.AppSettings["FirmwareUpdateServer2"].ToString();
+                    serverUrl = Convert.ToString(ConfigurationManager.AppSettings["FirmwareUpdateServer2"]);
                     requestUrl = Path.Combine(serverUrl, hexEncodedString.ToString());
                     try
                     {
@@ -233,9 +233,22 @@ namespace Pelvotra.Manager
 
                 XmlDocument xmlDocument = new XmlDocument();
                 xmlDocument.XmlResolver = null;
-                xmlDocument.LoadXml(responseXml);
-                XmlNode responceNode = xmlDocument.SelectSingleNode("responce");
-                string responceType = responceNode.Attributes["type"].Value.ToString();
+                XmlNode responceNode;
+                string responceType;
+                try
+                {
+                    xmlDocument.LoadXml(responseXml);
+                    responceNode = xmlDocument.SelectSingleNode("responce");
+                    responceType = responceNode.Attributes["type"].Value.ToString();
+                }
+                catch (Exception)
+                {
+                    if (this.InvokeRequired)
+                    {
+                        this.Invoke(ShowMsgError, new object[] { Pelvotra.Manager.Properties.Resources.UpdateProtocolError, "Update." });
+                    }
+                    return;
+                }
                 string otherDetails = string.Empty;
                 ArrayList updatedComponents = new ArrayList();
                 ArrayList usedInCountries = new ArrayList();
@@ -571,6 +584,10 @@ namespace Pelvotra.Manager
                 if (this.InvokeRequired)
                 {
                     this.Invoke(ShowMsgError, new object[] { "Connection was lost.", "Update." });
+                }
+                else
+                {
+                    ShowMsgError("Connection was lost.", "Update.");
                 }
                 return;
             }

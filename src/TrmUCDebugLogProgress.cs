@@ -112,7 +112,7 @@ namespace Pelvotra.Manager
                 TrmCUPloadFilesEventArgs trmcea = new TrmCUPloadFilesEventArgs();
                 trmcea.Site = TrmCConfig.GetValue("FTPSite");
                 trmcea.SourceFileName = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue("T22DebugFile");
-                trmcea.DestinationFileName = "T22 Debug " + m_trmDev.IMEI + " " + DateTime.Now.ToString("yyyyMMddhhmmss") + ".txt";
+                trmcea.DestinationFileName = "T22 Debug " + m_trmDev.IMEI + " " + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt";
                 lock (m_sbDebugLog)
                 {
                     File.WriteAllText(trmcea.SourceFileName, m_sbDebugLog.ToString());

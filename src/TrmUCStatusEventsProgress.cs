@@ -93,7 +93,7 @@ namespace Pelvotra.Manager
             this.Invoke(dSetOkayMessageBox, new object[] { "Logs successfully sent to Pelvotra Support." });
             try
             {
-                System.Diagnostics.ProcessStartInfo trmcsi = new System.Diagnostics.ProcessStartInfo("mailto:support@tracker-vendor.example?subject=T22 Debug Log Uploaded&body=Problem Description:%0D%0A%0D%0AFileName: " + trmcLogUploader.StatusLogUploaded + " and " + trmcLogUploader.EventFileNameUploaded + "%0D%0A%0D%0ADate/Time Sent: " + DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss"));
+                System.Diagnostics.ProcessStartInfo trmcsi = new System.Diagnostics.ProcessStartInfo("mailto:support@tracker-vendor.example?subject=T22 Debug Log Uploaded&body=Problem Description:%0D%0A%0D%0AFileName: " + trmcLogUploader.StatusLogUploaded + " and " + trmcLogUploader.EventFileNameUploaded + "%0D%0A%0D%0ADate/Time Sent: " + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
                 System.Diagnostics.Process trmcProcess = new System.Diagnostics.Process();
                 trmcProcess.StartInfo = trmcsi;
                 trmcProcess.Start();

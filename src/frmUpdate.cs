@@ -161,7 +161,7 @@ namespace Pelvotra.Manager
         /// <param name="e"></param>
         private void bgwUpdateCheck_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-          if (e.Error != null)
+          if (e.Error != null && !bgwUpdateCheck.CancellationPending)
           {
             if (e.Error.GetType() == typeof(WebException))
             {
@@ -177,11 +177,16 @@ namespace Pelvotra.Manager
                       MessageBox.Show(Pelvotra.Manager.Properties.Resources.UpdateProtocolError, Pelvotra.Manager.Properties.Resources.UpdateCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                       break;
                   default:
-                      throw err;
+                      MessageBox.Show(Pelvotra.Manager.Properties.Resources.UpdateConnectFailure, Pelvotra.Manager.Properties.Resources.UpdateCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                      break;
               }
             }
+            else
+            {
+              MessageBox.Show(e.Error.Message, Pelvotra.Manager.Properties.Resources.UpdateCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
           }
-          else if (e.Cancelled == false)
+          else if (e.Cancelled == false && e.Error == null && !bgwUpdateCheck.CancellationPending)
           {
             // Type cast.
             VersionResult result = (VersionResult)e.Result;
@@ -211,6 +216,7 @@ namespace Pelvotra.Manager
         /// <param name="e">Event data</param>
         private void btnCancel_Click(object sender, EventArgs e)
         {
+            bgwUpdateCheck.CancelAsync();
             if (_request != null)
                 _request.Abort();
             Close();
@@ -243,6 +249,7 @@ namespace Pelvotra.Manager
             // bgwUpdateCheck
             // 
             this.bgwUpdateCheck.WorkerReportsProgress = true;
+            this.bgwUpdateCheck.WorkerSupportsCancellation = true;
             this.bgwUpdateCheck.DoWork += new System.ComponentModel.DoWorkEventHandler(this.bgwUpdateCheck_DoWork);
             this.bgwUpdateCheck.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.bgwUpdateCheck_RunWorkerCompleted);
             this.bgwUpdateCheck.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.bgwUpdateCheck_ProgressChanged);
