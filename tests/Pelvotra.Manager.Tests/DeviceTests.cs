@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 
@@ -63,7 +66,7 @@ namespace Pelvotra.Manager.Tests
         }
 
         [Fact]
-        public void Refresh_ListsADevicePluggedInLater()
+        public void Refresh_ListsADevicePluggedInLater_AndADeviceChangeCountsEveryDevice()
         {
             using (Workspace ws = new Workspace())
             {
@@ -76,6 +79,11 @@ namespace Pelvotra.Manager.Tests
                     Ui.Call(frm, "h_lnkRefresh_LinkClicked", frm, null);
                     Assert.Equal(2, Devices(frm).Rows.Count);
                     Assert.Equal(Workspace.Imei(sSecond), Devices(frm).Rows[1]["TrmDC_DeviceIMEI"]);
+
+                    // A device change with both devices still plugged in lists nothing anew.
+                    int nSearches = Regex.Matches(Ui.Log(frm), "Searching Devices").Count;
+                    Ui.Call(frm, "WndProc", Message.Create(frm.Handle, 0x219, (IntPtr)0x0007, IntPtr.Zero));
+                    Assert.Equal(nSearches, Regex.Matches(Ui.Log(frm), "Searching Devices").Count);
                     frm.Close();
                 }
             }
@@ -189,11 +197,16 @@ namespace Pelvotra.Manager.Tests
                     Assert.Contains("\"places\": []", ws.DeviceState(sPort));
                     frm.Close();
                 }
+
+                // One manager checks each device's own battery.
+                TrmCDeviceManager devMgr = new TrmCDeviceManager();
+                Assert.True(devMgr.IsDeviceBatterOkForLoading(new TrmCDevice(ws.Plug(Workspace.Owned))));
+                Assert.False(devMgr.IsDeviceBatterOkForLoading(new TrmCDevice(ws.Plug("{\"owner\": true, \"battery_mv\": 3400}"))));
             }
         }
 
         [Fact]
-        public void LoadConfiguration_WithDU_WarnsThatTheOwnerMayBeDeleted()
+        public void LoadConfiguration_WithDU_WarnsThatTheOwnerMayBeDeleted_AndGoesOnWithoutAWarningListener()
         {
             using (Workspace ws = new Workspace())
             {
@@ -209,6 +222,31 @@ namespace Pelvotra.Manager.Tests
                     Assert.Contains("Command DU,1 executed. PC Owner might have been deleted.", Ui.Log(frm));
                     frm.Close();
                 }
+
+                // A device whose DEBUG output went to a log earlier, loaded by a caller that
+                // listens for completion alone.
+                string sPort = ws.Plug(Workspace.Owned);
+                TrmCDevice dev = new TrmCDevice(sPort);
+                RichTextBox rtbDebug = new RichTextBox();
+                rtbDebug.CreateControl();
+                dev.ControlToUPdateDataReceived = rtbDebug;
+                dev.SendCommand("Debug,On");
+                Assert.True(Ui.WaitFor(() => rtbDebug.Text.Contains("Batt"), 10));
+                List<string> lsResponses = new List<string>();
+                ConfigurationLoad_Response response = (sender, e) => lsResponses.Add(e.Response);
+                bool bCompleted = false;
+                dev.ConfigurationLoad_Completed += (sender, e) => bCompleted = true;
+                dev.ConfigurationLoad_Response += response;
+                dev.LoadConfiguration(new[] { "AddPlace,Home,52.520008,13.404954" });
+                Assert.True(Ui.WaitFor(() => bCompleted, 10));
+                Assert.Contains("AddPlace: Home stored\r\n", lsResponses);
+
+                dev.ConfigurationLoad_Response -= response;
+                bCompleted = false;
+                dev.LoadConfiguration(File.ReadAllLines(sConfig));
+                Assert.True(Ui.WaitFor(() => bCompleted, 20));
+                Assert.Contains("\"Office\"", ws.DeviceState(sPort));
+                dev.Dispose();
             }
         }
 
@@ -271,42 +309,79 @@ namespace Pelvotra.Manager.Tests
         [Fact]
         public void SaveCustomLocations_ListsActivePlaces_SavesThem_AndRefusesAnEmptyName()
         {
+            // A PC whose culture writes a decimal comma reads and saves the device's decimal points.
+            CultureInfo ciOld = CultureInfo.CurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (Workspace ws = new Workspace())
+                {
+                    ws.Plug("{\"owner\": true, \"places\": [[\"Home\", \"52.520008\", \"13.404954\", \"0050\"], [\"Old\", \"50.1\", \"8.6\", \"0000\"]]}");
+                    string sFile = Path.Combine(ws.Dir, "Trip.CF");
+                    using (FrmMain frm = new FrmMain())
+                    {
+                        frm.Show();
+                        int nRows = -1;
+                        bool bEmptyRefused = false;
+                        string sMessage = null;
+                        Ui.Script(30, () =>
+                        {
+                            frmConfig frmLocations = Ui.Open<frmConfig>();
+                            if (frmLocations == null || Ui.Field<ToolStripStatusLabel>(frmLocations, "tsslblConfig").Text != "Operation complete.")
+                                return false;
+                            nRows = Ui.Field<DataGridView>(frmLocations, "dgvCustomLocations").Rows.Count;
+                            TextBox txtName = Ui.Field<TextBox>(frmLocations, "txtConfigName");
+                            txtName.Text = "";
+                            CancelEventArgs cea = new CancelEventArgs();
+                            Ui.Call(frmLocations, "txtConfigName_Validating", txtName, cea);
+                            bEmptyRefused = cea.Cancel;
+                            // Mono's binding clears Cancel when it writes on validation, so the
+                            // empty name is checked through the handler; "Trip" is written as Save
+                            // would write it.
+                            txtName.Text = "Trip";
+                            return frmLocations.ValidateChildren() && Ui.Click(frmLocations, "btnSave_Click");
+                        },
+                            () => Ui.ChooseFile(sFile),
+                            () => (sMessage = Ui.MessageBoxText()) != null,
+                            () => { Ui.AnswerMessageBox(DialogResult.OK); return true; });
+                        Ui.Call(frm, "saveDeviceConfigurationsToolStripMenuItem_Click", null, EventArgs.Empty);
+                        Assert.Equal(1, nRows);
+                        Assert.True(bEmptyRefused);
+                        Assert.Equal("Configuration File Saved.", sMessage);
+                        Assert.Equal(new[] { "//T22 Custom Locations Configuration File", "//Configuration Name: Trip", "$PFST,AddPlace,Home,52.520008,13.404954" },
+                            File.ReadAllLines(sFile));
+                        frm.Close();
+                    }
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+                CultureInfo.CurrentCulture = ciOld;
+            }
+        }
+
+        [Fact]
+        public void SaveCustomLocations_ClosedWhileReading_StopsReading()
+        {
             using (Workspace ws = new Workspace())
             {
-                ws.Plug("{\"owner\": true, \"places\": [[\"Home\", \"52.520008\", \"13.404954\", \"0050\"], [\"Old\", \"50.1\", \"8.6\", \"0000\"]]}");
-                string sFile = Path.Combine(ws.Dir, "Trip.CF");
+                ws.Plug(Workspace.Owned);
                 using (FrmMain frm = new FrmMain())
                 {
                     frm.Show();
-                    int nRows = -1;
-                    bool bEmptyRefused = false;
-                    string sMessage = null;
-                    Ui.Script(30, () =>
+                    BackgroundWorker bgwReader = null;
+                    Ui.Script(20, () =>
                     {
                         frmConfig frmLocations = Ui.Open<frmConfig>();
-                        if (frmLocations == null || Ui.Field<ToolStripStatusLabel>(frmLocations, "tsslblConfig").Text != "Operation complete.")
+                        if (frmLocations == null || Ui.Field<ToolStripStatusLabel>(frmLocations, "tsslblConfig").Text != "Getting Custom Locations")
                             return false;
-                        nRows = Ui.Field<DataGridView>(frmLocations, "dgvCustomLocations").Rows.Count;
-                        TextBox txtName = Ui.Field<TextBox>(frmLocations, "txtConfigName");
-                        txtName.Text = "";
-                        CancelEventArgs cea = new CancelEventArgs();
-                        Ui.Call(frmLocations, "txtConfigName_Validating", txtName, cea);
-                        bEmptyRefused = cea.Cancel;
-                        // Mono's binding clears Cancel when it writes on validation, so the
-                        // empty name is checked through the handler; "Trip" is written as Save
-                        // would write it.
-                        txtName.Text = "Trip";
-                        return frmLocations.ValidateChildren() && Ui.Click(frmLocations, "btnSave_Click");
-                    },
-                        () => Ui.ChooseFile(sFile),
-                        () => (sMessage = Ui.MessageBoxText()) != null,
-                        () => { Ui.AnswerMessageBox(DialogResult.OK); return true; });
+                        bgwReader = Ui.Field<BackgroundWorker>(frmLocations, "bgwConfig");
+                        frmLocations.Close();
+                        return true;
+                    });
                     Ui.Call(frm, "saveDeviceConfigurationsToolStripMenuItem_Click", null, EventArgs.Empty);
-                    Assert.Equal(1, nRows);
-                    Assert.True(bEmptyRefused);
-                    Assert.Equal("Configuration File Saved.", sMessage);
-                    Assert.Equal(new[] { "//T22 Custom Locations Configuration File", "//Configuration Name: Trip", "$PFST,AddPlace,Home,52.520008,13.404954" },
-                        File.ReadAllLines(sFile));
+                    Assert.True(Ui.WaitFor(() => !bgwReader.IsBusy, 3));
                     frm.Close();
                 }
             }
@@ -332,6 +407,11 @@ namespace Pelvotra.Manager.Tests
                     Assert.True(Ui.WaitFor(() => conf.Status == DeviceConfiguration.CommandStatus.Complete && conf.HasUserSettings, 10));
                     Assert.Equal("On", conf.UserSettings["SleepMode"]);
                     Assert.Equal("60", conf.UserSettings["PeriodicTime"]);
+
+                    // Asked again, the users come from the new reply alone.
+                    conf.GetUsers();
+                    Assert.True(Ui.WaitFor(() => conf.Status == DeviceConfiguration.CommandStatus.Complete, 10));
+                    Assert.Equal(new[] { 1 }, conf.DeviceUsers.Keys.ToArray());
                 }
                 dev.Dispose();
             }

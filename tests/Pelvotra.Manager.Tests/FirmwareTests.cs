@@ -1,5 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.Configuration;
+using System.Net;
+using System.Text;
 using System.Reflection;
 using System.Diagnostics;
 using System.IO;
@@ -123,6 +126,41 @@ namespace Pelvotra.Manager.Tests
             }
         }
 
+        [Fact]
+        public void MissingFlashtool_IsReportedByHardwareBootLoad_AndEndsTheFirmwareLoadThreadQuietly()
+        {
+            string sFlashtool = Path.Combine(Path.GetDirectoryName(typeof(FrmMain).Assembly.Location), "Flashtool", "flashtool.exe");
+            File.Move(sFlashtool, sFlashtool + ".away");
+            try
+            {
+                using (Workspace ws = new Workspace())
+                {
+                    string sBin = Path.Combine(ws.Dir, "T22_2.2.0.bin");
+                    File.WriteAllBytes(sBin, new byte[2048]);
+                    using (FrmHardwareBootLoad frm = new FrmHardwareBootLoad())
+                    {
+                        frm.Show();
+                        string sMessage = null;
+                        Ui.Script(10, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
+                        Ui.Call(frm, "TryLoad", sBin);
+                        Assert.StartsWith("Error while running flashtool. ", sMessage);
+                        Ui.Call(frm, "h_FrmHardwareBootLoad_Activated", frm, EventArgs.Empty);
+                        frm.Close();
+                    }
+                    using (FrmMain frm = new FrmMain())
+                    {
+                        typeof(FrmMain).GetField("m_devCurrentDevLoad", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(frm, new TrmCDevice("COM5"));
+                        Ui.Call(frm, "LoadFirmware", sBin);
+                        Ui.Call(frm, "LoadHWFirmware", sBin);
+                    }
+                }
+            }
+            finally
+            {
+                File.Move(sFlashtool + ".away", sFlashtool);
+            }
+        }
+
         /// <summary>
         /// Opens the device update check from the main window and returns the result text.
         /// </summary>
@@ -186,6 +224,16 @@ namespace Pelvotra.Manager.Tests
                         Assert.Contains("Error: Loading failed. Key does not exists.", Ui.Log(frm));
                         frm.Close();
                     }
+
+                    // A download that fails tells so.
+                    using (TrmCheckFirmwareUpdate frmCheck = new TrmCheckFirmwareUpdate())
+                    {
+                        frmCheck.Device = new TrmCDevice("COM5");
+                        string sMessage = null;
+                        Ui.Script(10, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
+                        Ui.Call(frmCheck, "h_wbc_DownloadFileCompleted", null, new AsyncCompletedEventArgs(new WebException("The connection was closed."), false, null));
+                        Assert.Equal("Connection was lost.", sMessage);
+                    }
                 }
                 finally
                 {
@@ -196,7 +244,7 @@ namespace Pelvotra.Manager.Tests
         }
 
         [Fact]
-        public void CheckForUpdate_UpToDate_FromTheFallbackServer_ErrorAndNoServer()
+        public void CheckForUpdate_UpToDate_FromTheFallbackServer_ErrorAnswerNoXmlAndNoServer()
         {
             using (Workspace ws = new Workspace())
             {
@@ -218,8 +266,26 @@ namespace Pelvotra.Manager.Tests
                         sDetails = CheckForUpdate(frm, CloseCheck);
                         Assert.Contains("T22 Device is UP TO DATE", sDetails);
 
-                        SetUpdateServers(sDead, sDead);
+                        // A server whose answer is not the <responce> XML.
+                        string sNoXml = "http://127.0.0.1:" + Workspace.FreePort();
+                        HttpListener listener = new HttpListener();
+                        listener.Prefixes.Add(sNoXml + "/");
+                        listener.Start();
+                        listener.BeginGetContext(ar =>
+                        {
+                            HttpListenerResponse resp = listener.EndGetContext(ar).Response;
+                            resp.OutputStream.Write(Encoding.ASCII.GetBytes("no xml"), 0, 6);
+                            resp.Close();
+                        }, null);
+                        SetUpdateServers(sNoXml, sDead);
                         string sMessage = null;
+                        Ui.Script(30, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
+                        Ui.Call(frm, "h_lnkCheckForUpdates_Click", null, null);
+                        listener.Close();
+                        Assert.Equal(Properties.Resources.UpdateProtocolError, sMessage);
+
+                        SetUpdateServers(sDead, sDead);
+                        sMessage = null;
                         Ui.Script(30, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
                         Ui.Call(frm, "h_lnkCheckForUpdates_Click", null, null);
                         Assert.Equal("Cannot connect to Pelvotra update server. Please check your internet connection.", sMessage);

@@ -24,6 +24,8 @@ namespace Pelvotra.Manager.Tests
                 Assert.Contains("0 Pelvotra/s found...", sLog);
                 string[] asStatus = File.ReadAllLines(ws.LogFile("StatusLog"));
                 Assert.EndsWith("0 Pelvotra/s found...", asStatus[asStatus.Length - 1]);
+                // A device manager that found no device opened no port to close.
+                new TrmCDeviceManager().Dispose();
                 frm.Close();
             }
         }

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -33,8 +35,15 @@ namespace Pelvotra.Manager.Tests
                 Action check = () => Ui.Call(frm, "checkForUpdatesToolStripMenuItem_Click", null, EventArgs.Empty);
                 Assert.Equal(Properties.Resources.UpdateConnectFailure, MessageOf(check, DialogResult.OK, 30));
 
-                // The version file's address is fixed in the program's resources.
-                ws.ServeUpdates(new Uri(Properties.Resources.UpdateFileURL).Port);
+                // The version file's address is fixed in the program's resources. A server there
+                // that drops the connection fails the check like no server.
+                int nPort = new Uri(Properties.Resources.UpdateFileURL).Port;
+                TcpListener listener = new TcpListener(IPAddress.Loopback, nPort);
+                listener.Start();
+                listener.BeginAcceptTcpClient(ar => listener.EndAcceptTcpClient(ar).Close(), null);
+                Assert.Equal(Properties.Resources.UpdateConnectFailure, MessageOf(check, DialogResult.OK, 30));
+                listener.Stop();
+                ws.ServeUpdates(nPort);
                 string sVersionFile = Path.Combine(ws.Dir, "updates", "version.txt");
                 File.WriteAllText(sVersionFile, "Pelvotra Manager 9.0.0.0");
                 Assert.Equal(Properties.Resources.UpdateMustUpdate, MessageOf(check, DialogResult.No, 30));
