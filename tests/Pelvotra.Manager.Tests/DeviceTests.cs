@@ -66,7 +66,7 @@ namespace Pelvotra.Manager.Tests
         }
 
         [Fact]
-        public void Refresh_ListsADevicePluggedInLater_AndADeviceChangeCountsEveryDevice()
+        public void TwoDevices_RefreshListsTheLaterOne_ADeviceChangeCountsBoth_AConfigurationLoadsEachOnce()
         {
             using (Workspace ws = new Workspace())
             {
@@ -84,6 +84,14 @@ namespace Pelvotra.Manager.Tests
                     int nSearches = Regex.Matches(Ui.Log(frm), "Searching Devices").Count;
                     Ui.Call(frm, "WndProc", Message.Create(frm.Handle, 0x219, (IntPtr)0x0007, IntPtr.Zero));
                     Assert.Equal(nSearches, Regex.Matches(Ui.Log(frm), "Searching Devices").Count);
+
+                    // A configuration file is loaded once into each listed device.
+                    string sConfig = Path.Combine(ws.Dir, "home.cfg");
+                    File.WriteAllLines(sConfig, new[] { "AddPlace,Home,52.520008,13.404954" });
+                    Ui.Field<TextBox>(frm, "q_tbConfig").Text = sConfig;
+                    Ui.Call(frm, "h_btnLoad_Click", null, EventArgs.Empty);
+                    Assert.Equal(2, Regex.Matches(Ui.Log(frm), "Configuration Load Completed").Count);
+                    Assert.Single(Regex.Matches(ws.DeviceState(sSecond), "Home"));
                     frm.Close();
                 }
             }
