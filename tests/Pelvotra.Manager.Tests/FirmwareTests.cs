@@ -140,10 +140,7 @@ namespace Pelvotra.Manager.Tests
                     using (FrmHardwareBootLoad frm = new FrmHardwareBootLoad())
                     {
                         frm.Show();
-                        string sMessage = null;
-                        Ui.Script(10, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
-                        Ui.Call(frm, "TryLoad", sBin);
-                        Assert.StartsWith("Error while running flashtool. ", sMessage);
+                        Assert.StartsWith("Error while running flashtool. ", Ui.MessageOf(() => Ui.Call(frm, "TryLoad", sBin), DialogResult.OK, 10));
                         Ui.Call(frm, "h_FrmHardwareBootLoad_Activated", frm, EventArgs.Empty);
                         frm.Close();
                     }
@@ -229,10 +226,8 @@ namespace Pelvotra.Manager.Tests
                     using (TrmCheckFirmwareUpdate frmCheck = new TrmCheckFirmwareUpdate())
                     {
                         frmCheck.Device = new TrmCDevice("COM5");
-                        string sMessage = null;
-                        Ui.Script(10, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
-                        Ui.Call(frmCheck, "h_wbc_DownloadFileCompleted", null, new AsyncCompletedEventArgs(new WebException("The connection was closed."), false, null));
-                        Assert.Equal("Connection was lost.", sMessage);
+                        Assert.Equal("Connection was lost.", Ui.MessageOf(() => Ui.Call(frmCheck, "h_wbc_DownloadFileCompleted", null,
+                            new AsyncCompletedEventArgs(new WebException("The connection was closed."), false, null)), DialogResult.OK, 10));
                     }
                 }
                 finally
@@ -278,17 +273,12 @@ namespace Pelvotra.Manager.Tests
                             resp.Close();
                         }, null);
                         SetUpdateServers(sNoXml, sDead);
-                        string sMessage = null;
-                        Ui.Script(30, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
-                        Ui.Call(frm, "h_lnkCheckForUpdates_Click", null, null);
+                        Action check = () => Ui.Call(frm, "h_lnkCheckForUpdates_Click", null, null);
+                        Assert.Equal(Properties.Resources.UpdateProtocolError, Ui.MessageOf(check, DialogResult.OK, 30));
                         listener.Close();
-                        Assert.Equal(Properties.Resources.UpdateProtocolError, sMessage);
 
                         SetUpdateServers(sDead, sDead);
-                        sMessage = null;
-                        Ui.Script(30, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.CloseMessageBox(); return true; });
-                        Ui.Call(frm, "h_lnkCheckForUpdates_Click", null, null);
-                        Assert.Equal("Cannot connect to Pelvotra update server. Please check your internet connection.", sMessage);
+                        Assert.Equal("Cannot connect to Pelvotra update server. Please check your internet connection.", Ui.MessageOf(check, DialogResult.OK, 30));
                         frm.Close();
                     }
                 }

@@ -14,17 +14,6 @@ namespace Pelvotra.Manager.Tests
     /// </summary>
     public class SupportTests
     {
-        /// <summary>
-        /// Runs the menu handler, answers the message box it leads to and returns its text.
-        /// </summary>
-        private static string MessageOf(Action open, DialogResult drAnswer, int nSeconds)
-        {
-            string sMessage = null;
-            Ui.Script(nSeconds, () => (sMessage = Ui.MessageBoxText()) != null, () => { Ui.AnswerMessageBox(drAnswer); return true; });
-            open();
-            return sMessage;
-        }
-
         [Fact]
         public void CheckForUpdates_NoServer_NewerVersion_SameVersion_AndAFileWithoutVersion()
         {
@@ -33,7 +22,7 @@ namespace Pelvotra.Manager.Tests
             {
                 frm.Show();
                 Action check = () => Ui.Call(frm, "checkForUpdatesToolStripMenuItem_Click", null, EventArgs.Empty);
-                Assert.Equal(Properties.Resources.UpdateConnectFailure, MessageOf(check, DialogResult.OK, 30));
+                Assert.Equal(Properties.Resources.UpdateConnectFailure, Ui.MessageOf(check, DialogResult.OK, 30));
 
                 // The version file's address is fixed in the program's resources. A server there
                 // that drops the connection fails the check like no server.
@@ -41,16 +30,16 @@ namespace Pelvotra.Manager.Tests
                 TcpListener listener = new TcpListener(IPAddress.Loopback, nPort);
                 listener.Start();
                 listener.BeginAcceptTcpClient(ar => listener.EndAcceptTcpClient(ar).Close(), null);
-                Assert.Equal(Properties.Resources.UpdateConnectFailure, MessageOf(check, DialogResult.OK, 30));
+                Assert.Equal(Properties.Resources.UpdateConnectFailure, Ui.MessageOf(check, DialogResult.OK, 30));
                 listener.Stop();
                 ws.ServeUpdates(nPort);
                 string sVersionFile = Path.Combine(ws.Dir, "updates", "version.txt");
                 File.WriteAllText(sVersionFile, "Pelvotra Manager 9.0.0.0");
-                Assert.Equal(Properties.Resources.UpdateMustUpdate, MessageOf(check, DialogResult.No, 30));
+                Assert.Equal(Properties.Resources.UpdateMustUpdate, Ui.MessageOf(check, DialogResult.No, 30));
                 File.WriteAllText(sVersionFile, "Pelvotra Manager " + typeof(FrmMain).Assembly.GetName().Version);
-                Assert.Equal(Properties.Resources.UpdateLatest, MessageOf(check, DialogResult.OK, 30));
+                Assert.Equal(Properties.Resources.UpdateLatest, Ui.MessageOf(check, DialogResult.OK, 30));
                 File.WriteAllText(sVersionFile, "Pelvotra Manager, no version here");
-                Assert.Equal("Unable to extract version details from Pelvotra server.", MessageOf(check, DialogResult.OK, 30));
+                Assert.Equal("Unable to extract version details from Pelvotra server.", Ui.MessageOf(check, DialogResult.OK, 30));
                 frm.Close();
             }
         }
@@ -71,10 +60,10 @@ namespace Pelvotra.Manager.Tests
                         Action send = () => Ui.Call(frm, "q_mnuSendStatEvents_Click", null, EventArgs.Empty);
                         TrmCConfig.Set("FTPSiteEventsStatusLog", "ftp://127.0.0.1:" + nPort);
                         Assert.Equal("A problem occured while sending logs. Please contact Pelvotra Support through our support hotlines.",
-                            MessageOf(send, DialogResult.OK, 60));
+                            Ui.MessageOf(send, DialogResult.OK, 60));
 
                         Workspace.Run("ftp", ws.Dir, nPort.ToString());
-                        Assert.Equal("Logs successfully sent to Pelvotra Support.", MessageOf(send, DialogResult.OK, 60));
+                        Assert.Equal("Logs successfully sent to Pelvotra Support.", Ui.MessageOf(send, DialogResult.OK, 60));
                         string[] asEvents = Directory.GetFiles(Path.Combine(ws.Dir, "ftp"), "TM EventError 2.1.0.0 BFEBFBFF000906EA *.txt");
                         string[] asStatus = Directory.GetFiles(Path.Combine(ws.Dir, "ftp"), "TM Status 2.1.0.0 BFEBFBFF000906EA *.txt");
                         Assert.Equal("earlier error\r\n", File.ReadAllText(asEvents[0]));
@@ -105,7 +94,7 @@ namespace Pelvotra.Manager.Tests
                     {
                         frm.Show();
                         Assert.Equal("T22 debug log successfully sent to Pelvotra Support.",
-                            MessageOf(() => Ui.Call(frm, "h_mnuSendDebugLog_Click", null, EventArgs.Empty), DialogResult.OK, 60));
+                            Ui.MessageOf(() => Ui.Call(frm, "h_mnuSendDebugLog_Click", null, EventArgs.Empty), DialogResult.OK, 60));
                         Assert.Contains("DEBUG: GPS fix 3D, 9 satellites", Ui.Log(frm));
                         string sSaved = File.ReadAllText(ws.LogFile("T22DebugFile"));
                         Assert.Contains("DEBUG: debug output off", sSaved);

@@ -186,6 +186,17 @@ namespace Pelvotra.Manager.Tests
         }
 
         /// <summary>
+        /// Runs the handler, answers the message box it leads to and returns its text.
+        /// </summary>
+        public static string MessageOf(Action open, DialogResult drAnswer, int nSeconds)
+        {
+            string sMessage = null;
+            Script(nSeconds, () => (sMessage = MessageBoxText()) != null, () => { AnswerMessageBox(drAnswer); return true; });
+            open();
+            return sMessage;
+        }
+
+        /// <summary>
         /// Answers the open message box as if its button had been pressed.
         /// </summary>
         public static void AnswerMessageBox(DialogResult dr)
