@@ -157,7 +157,7 @@ namespace Pelvotra.Manager
 
         private void h_tbCommand_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue == 13)
+            if (e.KeyCode == Keys.Enter)
             {
                 ExecuteCommand();
             }

@@ -472,7 +472,7 @@ namespace Pelvotra.Manager
         {
           OpenFileDialog ofd = new OpenFileDialog();
           // Get the initial directory from configuration file if it exists.
-          string sLoadFileLocation = TrmCConfig.GetValue("LoadFileLocation");
+          string sLoadFileLocation = TrmCConfig.GetValue(TrmSAppSettingsKeys.LoadFileLocation);
           ofd.InitialDirectory = sLoadFileLocation;
           ofd.Filter = sFilter;
           ofd.Multiselect = false;

@@ -109,7 +109,7 @@ namespace Pelvotra.Manager
             m_imgT22 =
                 Image.FromStream(
                     assemCurrentAssembly.GetManifestResourceStream("Pelvotra.Manager.Resources.t22icon.jpg"));
-            m_sDriverName = TrmCConfig.GetValue("DriverName");
+            m_sDriverName = TrmCConfig.GetValue(TrmSAppSettingsKeys.DriverName);
         }
 
         private void aboutPelvotraManagerToolStripMenuItem_Click(object sender, EventArgs e)
@@ -229,7 +229,7 @@ namespace Pelvotra.Manager
             if (sender == q_btnBrowseConfig)
             {
                 ShowFileDialog(string.Format("Pelvotra Configuration Files (*.{0})|*.{0}|All files (*.*)|*.*",
-                    TrmCConfig.GetValue("ConfigFileExtension")), q_tbConfig);
+                    TrmCConfig.GetValue(TrmSAppSettingsKeys.ConfigFileExtension)), q_tbConfig);
                 return;
             }
             if (sender == q_btnBrowseFirmware)
@@ -500,7 +500,7 @@ namespace Pelvotra.Manager
                     if (e.ColumnIndex == 0 || e.ColumnIndex == 1)
                     {
                         DataRow[] rows =
-                            m_dtDeviceList.Select("TrmDC_DeviceIMEI='" +
+                            m_dtDeviceList.Select(c_sColDevIMEI + "='" +
                                                   q_dgvDeviceList.Rows[e.RowIndex].Cells[c_sColDevIMEI].Value + "'");
                         if (rows.Length == 1)
                         {
@@ -554,7 +554,7 @@ namespace Pelvotra.Manager
             q_mnuItemSendCommand.Enabled = true;
             saveDeviceConfigurationsToolStripMenuItem.Enabled = true;
             DataRow[] rows =
-                m_dtDeviceList.Select("TrmDC_DeviceIMEI='" +
+                m_dtDeviceList.Select(c_sColDevIMEI + "='" +
                                       q_dgvDeviceList.Rows[q_dgvDeviceList.SelectedRows[0].Index].Cells[c_sColDevIMEI]
                                           .Value + "'");
             if (rows.Length == 1)
@@ -733,7 +733,7 @@ namespace Pelvotra.Manager
                                         m_devCurrentDevLoad.PortName);
                                     LogDevFirmware(m_devCurrentDevLoad);
                                     DataRow[] rows =
-                                        m_dtDeviceList.Select("TrmDC_Com='" + m_devCurrentDevLoad.PortName + "'");
+                                        m_dtDeviceList.Select(c_sColDevCom + "='" + m_devCurrentDevLoad.PortName + "'");
                                     if (rows.Length == 1)
                                     {
                                         rows[0][c_sColDevName] = m_devCurrentDevLoad.Name;
@@ -894,13 +894,13 @@ namespace Pelvotra.Manager
             m_dtDeviceList.Columns.Add(new DataColumn("TrmDC_DeviceIMEIR", typeof (string)));
             m_dtDeviceList.Columns.Add(new DataColumn(c_sColDevID, typeof(string)));
             string[] sports;
-            if (TrmCConfig.GetValue("AutoDetect").ToUpper() == "TRUE")
+            if (TrmCConfig.GetValue(TrmSAppSettingsKeys.AutoDetect).ToUpper() == "TRUE")
             {
                 _devs = trmMgr.GetConnectedDevices();
             }
             else
             {
-                sports = TrmCConfig.GetValue("ComPort").Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries);
+                sports = TrmCConfig.GetValue(TrmSAppSettingsKeys.ComPort).Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries);
                 _devs = trmMgr.GetConnectedDevices(sports);
             }
             int nGudId = 0;
@@ -1055,8 +1055,8 @@ namespace Pelvotra.Manager
 
         private void q_rtbLogs_TextChanged(object sender, EventArgs e)
         {
-            string sPath = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue("StatusLog");
-            var fs = new FileStream(Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue("StatusLog"),
+            string sPath = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog);
+            var fs = new FileStream(Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog),
                 FileMode.Append);
             string sResult = q_rtbLogs.Lines[q_rtbLogs.Lines.Length - 2].ToString();
 
@@ -1133,7 +1133,7 @@ namespace Pelvotra.Manager
         private void ShowFileDialog(string sFilter, TextBox txtPathGetter)
         {
             var ofdFile = new OpenFileDialog();
-            string sLocalPath = TrmCConfig.GetValue("LoadFileLocation");
+            string sLocalPath = TrmCConfig.GetValue(TrmSAppSettingsKeys.LoadFileLocation);
             if (sLocalPath.Length == 0)
             {
                 sLocalPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);

@@ -109,7 +109,7 @@ namespace Pelvotra.Manager
         private bool IsValidPelvotraPort(string sPortName)
         {
             string sPort = sPortName;
-            if (sPort.ToUpper() == ConfigurationManager.AppSettings["DriverName"].ToUpper())
+            if (sPort.ToUpper() == ConfigurationManager.AppSettings[TrmSAppSettingsKeys.DriverName].ToUpper())
                 return true;
             return false;
         }
@@ -204,7 +204,7 @@ namespace Pelvotra.Manager
             m_bOwnerDataReceived = false;
             m_bOwnerYesNeed = false;
             int nWaitVersionCounterTTL = 0;
-            string sPassword = TrmCConfig.GetValue("DevicePassword");
+            string sPassword = TrmCConfig.GetValue(TrmSAppSettingsKeys.DevicePassword);
             string sOwnerData = "$PFST,Owner," + sPassword + "\r\n";
             m_spPort = CreatePortInstance(sPortName);
             if (m_spPort == null) return false;
@@ -258,7 +258,7 @@ namespace Pelvotra.Manager
             m_spPort.Close();
             m_bOwnerDataReceived = false;
             int nWaitVersionCounterTTL = 0;
-            string sPassword = TrmCConfig.GetValue("DevicePassword");
+            string sPassword = TrmCConfig.GetValue(TrmSAppSettingsKeys.DevicePassword);
             string sOwnerData = c_sOwnerYesCmd;
             m_spPort = CreatePortInstance(sPortName);
             if (m_spPort == null) return false;

@@ -110,8 +110,8 @@ namespace Pelvotra.Manager
                 m_trmDev.SerialPort.Close();
 
                 TrmCUPloadFilesEventArgs trmcea = new TrmCUPloadFilesEventArgs();
-                trmcea.Site = TrmCConfig.GetValue("FTPSite");
-                trmcea.SourceFileName = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue("T22DebugFile");
+                trmcea.Site = TrmCConfig.GetValue(TrmSAppSettingsKeys.FTPSite);
+                trmcea.SourceFileName = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.T22DebugFile);
                 trmcea.DestinationFileName = "T22 Debug " + m_trmDev.IMEI + " " + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt";
                 lock (m_sbDebugLog)
                 {
@@ -137,8 +137,8 @@ namespace Pelvotra.Manager
             SymmCrypto crypto = new SymmCrypto(SymmCrypto.SymmProvEnum.DES);
             FtpWebRequest objFTPWebRequest = (FtpWebRequest)WebRequest.Create(trmcea.Site + "/" + trmcea.DestinationFileName);
             objFTPWebRequest.Method = WebRequestMethods.Ftp.UploadFile;
-            objFTPWebRequest.Credentials = new NetworkCredential(TrmCConfig.GetValue("FTPUser"),
-                crypto.Decrypting(TrmCConfig.GetValue("FTPPassword"), key));
+            objFTPWebRequest.Credentials = new NetworkCredential(TrmCConfig.GetValue(TrmSAppSettingsKeys.FTPUser),
+                crypto.Decrypting(TrmCConfig.GetValue(TrmSAppSettingsKeys.FTPPassword), key));
             objFTPWebRequest.UsePassive = true;
             objFTPWebRequest.UseBinary = true;
             objFTPWebRequest.KeepAlive = false;

@@ -55,9 +55,9 @@ namespace Pelvotra.Manager
             dSetClose = new DInvokeClosed(Close);
 
             trmcLogUploader = new TrmCLogUploader();
-            string ftpSite = TrmCConfig.GetValue("FTPSiteEventsStatusLog");
-            string ftpUser = TrmCConfig.GetValue("FTPUser");
-            string encryptedPassword = TrmCConfig.GetValue("FTPPassword");
+            string ftpSite = TrmCConfig.GetValue(TrmSAppSettingsKeys.FTPSiteEventsStatusLog);
+            string ftpUser = TrmCConfig.GetValue(TrmSAppSettingsKeys.FTPUser);
+            string encryptedPassword = TrmCConfig.GetValue(TrmSAppSettingsKeys.FTPPassword);
             SymmCrypto crypto = new SymmCrypto(SymmCrypto.SymmProvEnum.DES);
             string ftpPassword = crypto.Decrypting(encryptedPassword, key);
 
@@ -66,8 +66,8 @@ namespace Pelvotra.Manager
             trmcLogUploader.FTPSiteToUpload = ftpSite;
             trmcLogUploader.FTPUserName = ftpUser;
             trmcLogUploader.FTPPassword = ftpPassword;
-            trmcLogUploader.EventsErrorLogPath = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue("ErrorEvents");
-            trmcLogUploader.StatusLogFileName = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue("StatusLog");
+            trmcLogUploader.EventsErrorLogPath = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.ErrorEvents);
+            trmcLogUploader.StatusLogFileName = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog);
 
             trmcLogUploader.Uploading_File += new DUploadingFile(h_trmcLogUploader_Uploading_File);
             trmcLogUploader.UploadingFile_Completed += new DUploadingFile_Completed(h_trmcLogUploader_UploadingFile_Completed);

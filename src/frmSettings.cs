@@ -62,7 +62,7 @@ namespace Pelvotra.Manager
             // Boolean.Parse accepts only "True" or "False" in any case. Any other value, or null,
             // throws before the load-file and key-file boxes are filled.
             q_ckbUnicode.Checked    = Boolean.Parse(TrmCConfig.GetValue("UnicodeModeOn"));
-            q_tbLoadFileLoc.Text    = TrmCConfig.GetValue("LoadFileLocation");
+            q_tbLoadFileLoc.Text    = TrmCConfig.GetValue(TrmSAppSettingsKeys.LoadFileLocation);
             q_tbKeyFile.Text        = TrmCConfig.GetValue("KeyFilePath");
         }
 
@@ -74,7 +74,7 @@ namespace Pelvotra.Manager
             string[] p_asMachinePorts = TrmCDeviceManager.GetMachinePorts();
 
             // read the config port string and remove blank spaces..
-            string[] p_asConfigPorts = TrmCConfig.GetValue("ComPort").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] p_asConfigPorts = TrmCConfig.GetValue(TrmSAppSettingsKeys.ComPort).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
             bool isAdded;
             // Only ports the machine reports are listed. A configured port that is absent here is
@@ -113,11 +113,11 @@ namespace Pelvotra.Manager
         {
             bool AutoDetect = true;
             // When the value is empty, auto-detect defaults to on.
-            if (TrmCConfig.GetValue("AutoDetect") != String.Empty)
+            if (TrmCConfig.GetValue(TrmSAppSettingsKeys.AutoDetect) != String.Empty)
             {
                 try
                 {
-                    AutoDetect = Boolean.Parse(ConfigurationManager.AppSettings["AutoDetect"].ToString());
+                    AutoDetect = Boolean.Parse(ConfigurationManager.AppSettings[TrmSAppSettingsKeys.AutoDetect].ToString());
                 }
                 catch (Exception e)
                 {
@@ -136,9 +136,9 @@ namespace Pelvotra.Manager
         private string GetDevicePassword()
         {
             // A null password is shown as an empty box.
-            if(TrmCConfig.GetValue("DevicePassword") != null)
+            if(TrmCConfig.GetValue(TrmSAppSettingsKeys.DevicePassword) != null)
             {
-                return TrmCConfig.GetValue("DevicePassword");
+                return TrmCConfig.GetValue(TrmSAppSettingsKeys.DevicePassword);
             }
             return string.Empty;
         }
@@ -172,8 +172,8 @@ namespace Pelvotra.Manager
         {
             try
             {
-                TrmCConfig.Set("DevicePassword"   , q_tbDevicePwd.Text);
-                TrmCConfig.Set("AutoDetect"       , q_ckbAutoDetect.Checked.ToString() );
+                TrmCConfig.Set(TrmSAppSettingsKeys.DevicePassword   , q_tbDevicePwd.Text);
+                TrmCConfig.Set(TrmSAppSettingsKeys.AutoDetect       , q_ckbAutoDetect.Checked.ToString() );
                 string ports = string.Empty;
                 // Checked ports are saved even when auto-detect is on, because disabling the list
                 // keeps their check state.
@@ -188,8 +188,8 @@ namespace Pelvotra.Manager
                     ports = ports.Remove(ports.Length-1, 1);
                 }
 
-                TrmCConfig.Set("ComPort", ports);
-                TrmCConfig.Set("LoadFileLocation", q_tbLoadFileLoc.Text);
+                TrmCConfig.Set(TrmSAppSettingsKeys.ComPort, ports);
+                TrmCConfig.Set(TrmSAppSettingsKeys.LoadFileLocation, q_tbLoadFileLoc.Text);
                 TrmCConfig.Set("KeyFilePath", q_tbKeyFile.Text);
                 TrmCConfig.Set("UnicodeModeOn", q_ckbUnicode.Checked.ToString());
             }
