@@ -67,8 +67,8 @@ namespace Pelvotra.Manager
         private readonly string m_sDriverName;
         private string m_sProgressStatus;
         private readonly TrmCEventsLogger m_trmEventsLogger;
-        private readonly TrmCHardwareHelper m_trmHH_wh;
-        private Thread t;
+        private readonly TrmCHardwareHelper m_trmHardwareHelper;
+        private Thread m_thrdFirmwareLoad;
         private FrmCommand frmSndCmd;
         private TrmCheckFirmwareUpdate frmCheckFirmware;
 
@@ -97,7 +97,7 @@ namespace Pelvotra.Manager
             m_bFlashSoftFirmwareLoadFailed = false;
             m_bFlashHWNoWaitFirmwareLoadFailed = false;
             components = null;
-            m_trmHH_wh = new TrmCHardwareHelper();
+            m_trmHardwareHelper = new TrmCHardwareHelper();
             InitializeComponent();
             Load += h_FrmMain_Load;
             m_dInvokeSetLog = SetLogHandler;
@@ -270,17 +270,17 @@ namespace Pelvotra.Manager
             var devMgr = new TrmCDeviceManager();
                 foreach (TrmCDevice value in _devs.Values)
                 {
-                    if (t != null && t.ThreadState == System.Threading.ThreadState.Suspended)
+                    if (m_thrdFirmwareLoad != null && m_thrdFirmwareLoad.ThreadState == System.Threading.ThreadState.Suspended)
                     {
                         try
                         {
-                            t.Abort();
+                            m_thrdFirmwareLoad.Abort();
                         } catch (Exception) {
-                            t.Resume();
-                            t.Abort();
+                            m_thrdFirmwareLoad.Resume();
+                            m_thrdFirmwareLoad.Abort();
                         }
                     }
-                    t = new Thread(LoadFirmware) {IsBackground = true};
+                    m_thrdFirmwareLoad = new Thread(LoadFirmware) {IsBackground = true};
                     m_devCurrentDevLoad = value;
                     q_tmProgress.Tick -= h_tmProgress_Tick;
                     m_bLoadFirmwareFinished = false;
@@ -311,7 +311,7 @@ namespace Pelvotra.Manager
                             }
                             if (CheckKey(sFileKey, value))
                             {
-                                t.Start(q_tbFirmWare.Text);
+                                m_thrdFirmwareLoad.Start(q_tbFirmWare.Text);
                                 ucProgress.ShowDialog(this);
 
                                 while (!m_bLoadFirmwareFinished)
@@ -410,7 +410,7 @@ namespace Pelvotra.Manager
                 }
             }
             m_bLoadFirmwareSoftwareFinished = true;
-            t.Resume();
+            m_thrdFirmwareLoad.Resume();
         }
 
         private void h_dev_FlashFileLoadCompleted(object sender, TrmEAFlashLoadCompleteEventArgs trmfwea)
@@ -621,7 +621,7 @@ namespace Pelvotra.Manager
             frmSndCmd.WarningMessage = q_pbWarning.Image;
             frmSndCmd.SendCommand_SendingCommand += h_frmSndCmd_SendCommand_DataSent;
             frmSndCmd.SendCommand_DataReceived += h_frmSndCmd_SendCommand_DataReceived;
-            m_devCurrentSelected.ControlToUPdateDataReceived = q_rtbLogs;
+            m_devCurrentSelected.ControlToUpdateDataReceived = q_rtbLogs;
             if (frmSndCmd.ShowDialog(this) == DialogResult.OK)
             {
                 m_devCurrentSelected.SendCommand_DataReceived -= frmSndCmd.h_trmDev_SendCommand_DataReceived;
@@ -647,7 +647,7 @@ namespace Pelvotra.Manager
         {
             if (m_devCurrentSelected != null)
             {
-                m_devCurrentSelected.ControlToUPdateDataReceived = null;
+                m_devCurrentSelected.ControlToUpdateDataReceived = null;
             }
             var ucSendDebugProg = new TrmUCDebugLogProgress();
             ucSendDebugProg.Device = m_devCurrentSelected;
@@ -689,8 +689,8 @@ namespace Pelvotra.Manager
                                     q_tbFirmWare.Text)));
                         m_bLoadFirmwareFinished = false;
                         m_bFlashSoftFirmwareLoadFailed = false;
-                        t = new Thread(LoadHWFirmware);
-                        t.Start(q_tbFirmWare.Text);
+                        m_thrdFirmwareLoad = new Thread(LoadHWFirmware);
+                        m_thrdFirmwareLoad.Start(q_tbFirmWare.Text);
                     }
                     if (m_bFlashHWNoWaitFirmwareLoadFailed)
                     {
@@ -847,7 +847,7 @@ namespace Pelvotra.Manager
                 t22 = _devs[nID.ToString()];
                 var trmMgr = new TrmCDeviceManager();
                 sPort = t22.PortName;
-                return trmMgr.IsDeviceBatterOkForLoading(t22);
+                return trmMgr.IsDeviceBatteryOkForLoading(t22);
             }
             catch 
             {
@@ -981,7 +981,7 @@ namespace Pelvotra.Manager
                     } else {
                         trmDev.LoadFirmware(trmDev.PortNumber, sPath.ToString(), TrmEFirmwareType.bin);
                     }
-                    t.Suspend();
+                    m_thrdFirmwareLoad.Suspend();
                     Thread.Sleep(5000);
                 }
             }
@@ -1011,7 +1011,7 @@ namespace Pelvotra.Manager
                     {
                         trmDev.LoadHWFirmware(trmDev.PortNumber, sPath.ToString(), TrmEFirmwareType.bin);
                     }
-                    t.Suspend();
+                    m_thrdFirmwareLoad.Suspend();
                     Thread.Sleep(5000);
                 }
             }
@@ -1188,11 +1188,11 @@ namespace Pelvotra.Manager
                 if (m.WParam.ToInt32() == 0x0007)
                 {
                     
-                    string[] trmMgr = m_trmHH_wh.GetAll();
+                    string[] sDeviceNames = m_trmHardwareHelper.GetAll();
                     int nConnectedDevice = 0;
                     Thread.Sleep(100);
 
-                    foreach (string line in trmMgr)
+                    foreach (string line in sDeviceNames)
                     {
                         if (Regex.IsMatch(line, Resources.Regex_DeviceName))
                         {

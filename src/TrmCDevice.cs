@@ -146,7 +146,7 @@ namespace Pelvotra.Manager
 
 
         private bool m_bDebugLog = false;
-        private Control m_cxToUseUpdate;
+        private Control m_ctrlToUpdateDataReceived;
     
         #endregion 
 
@@ -298,10 +298,10 @@ namespace Pelvotra.Manager
             get { return m_sCmdResponse; }
         }
 
-        public Control ControlToUPdateDataReceived
+        public Control ControlToUpdateDataReceived
         {
-            get { return m_cxToUseUpdate; }
-            set { m_cxToUseUpdate = value; }
+            get { return m_ctrlToUpdateDataReceived; }
+            set { m_ctrlToUpdateDataReceived = value; }
         }
 
         #endregion 
@@ -730,10 +730,10 @@ namespace Pelvotra.Manager
                 if (bool.Parse(TrmCConfig.GetValue("UnicodeModeOn")))
                 {
                     m_sCmdResponse = Encoding.Unicode.GetString(dataByteArray);
-                    Byte[] temp = Encoding.Unicode.GetBytes(m_sCmdResponse);
+                    Byte[] byteReply = Encoding.Unicode.GetBytes(m_sCmdResponse);
 
 
-                    ArrayList test = new ArrayList();
+                    ArrayList alAsciiTail = new ArrayList();
 
 
                     int index = -1;
@@ -742,45 +742,45 @@ namespace Pelvotra.Manager
                     // after that zero are taken as single-byte ASCII text that was appended to a
                     // UTF-16 reply. Example: for bytes 41 00 4F 4B, the index stops at 1 and "OK"
                     // is split off.
-                    for (int i = temp.Length - 1; i >= 0; i--)
+                    for (int i = byteReply.Length - 1; i >= 0; i--)
                     {
-                        if (temp[i] == 0)
+                        if (byteReply[i] == 0)
                         {
                             index = i;
                             break;
                         }
-                        test.Add(temp[i]);
+                        alAsciiTail.Add(byteReply[i]);
                     }
                     // Bytes 0..index hold the UTF-16 part. If no zero byte is found, index stays -1
                     // and the whole reply is taken as the ASCII tail.
-                    Byte[] arrayOfBytes = new Byte[index + 1];
-                    Byte[] test3 = new byte[test.Count];
+                    Byte[] byteUnicodePart = new Byte[index + 1];
+                    Byte[] byteAsciiTail = new byte[alAsciiTail.Count];
 
                     for (int i = 0; i <= index; i++)
                     {
-                        arrayOfBytes[i] = temp[i];
+                        byteUnicodePart[i] = byteReply[i];
 
                     }
 
                     // The tail was collected back to front, so it is reversed here to restore the
                     // original byte order.
-                    test.Reverse();
-                    for (int i = 0; i < test.Count; i++)
+                    alAsciiTail.Reverse();
+                    for (int i = 0; i < alAsciiTail.Count; i++)
                     {
-                        test3[i] = (byte)test[i];
+                        byteAsciiTail[i] = (byte)alAsciiTail[i];
                     }
 
 
 
-                    string fromUnicode = Encoding.Unicode.GetString(arrayOfBytes);
+                    string fromUnicode = Encoding.Unicode.GetString(byteUnicodePart);
 
 
-                    string test2 = Encoding.ASCII.GetString(test3);
-                    if (test2.Length > 0)
+                    string sAsciiTail = Encoding.ASCII.GetString(byteAsciiTail);
+                    if (sAsciiTail.Length > 0)
                     {
                         // The ASCII tail is added on its own line after the UTF-16 text, and only
                         // when a tail exists.
-                        m_sCmdResponse = fromUnicode + Encoding.Unicode.GetString(Encoding.Unicode.GetBytes("\r\n"+test2+"\n"));
+                        m_sCmdResponse = fromUnicode + Encoding.Unicode.GetString(Encoding.Unicode.GetBytes("\r\n"+sAsciiTail+"\n"));
                     }                                       
                 }
             }
@@ -811,9 +811,9 @@ namespace Pelvotra.Manager
         void h_SendCommandDebug_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             System.Threading.Thread.Sleep(500);
-            if (this.m_cxToUseUpdate is RichTextBox)
+            if (this.m_ctrlToUpdateDataReceived is RichTextBox)
             {
-                RichTextBox rText = (RichTextBox)m_cxToUseUpdate;
+                RichTextBox rText = (RichTextBox)m_ctrlToUpdateDataReceived;
 
                 rText.Invoke(DSetRichTextBoxText, m_spPort.ReadExisting());
             }
@@ -1040,8 +1040,8 @@ namespace Pelvotra.Manager
         /// </summary>
         private void SetRichTextBox(string s)
         {
-            ((RichTextBox)m_cxToUseUpdate).AppendText(s);
-            ((RichTextBox)m_cxToUseUpdate).ScrollToCaret();
+            ((RichTextBox)m_ctrlToUpdateDataReceived).AppendText(s);
+            ((RichTextBox)m_ctrlToUpdateDataReceived).ScrollToCaret();
         }
     }
 }

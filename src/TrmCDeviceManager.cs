@@ -16,30 +16,30 @@ namespace Pelvotra.Manager
 {
     public class TrmCDeviceManager : IDisposable
     {
-        private const int m_nWaitVersionTimeout = 10;
-        private const int m_nWaitBatteryTimeout = 10;
+        private const int c_nWaitVersionTimeout = 10;
+        private const int c_nWaitBatteryTimeout = 10;
         private const string c_sOwnerYesCmd = "$PFST,Owner,YES\r\n";
         private const string c_sOwnerPCRegistered = "PC";
         private const int c_nBatteryValueOkForLoad = 3500;
         private string m_sOwnerRegisterResponse = string.Empty;
         private string m_sVersionResponse = string.Empty;
-        private string m_sBatterDAtaRespose = string.Empty;
+        private string m_sBatteryDataResponse = string.Empty;
 
         public event TrmCDetectingDeviceOnPort DeviceDetecting;
         internal static string[] GetPelvotraPortNames()
         {
             try
             {
-                ArrayList altps = new ArrayList();
+                ArrayList alPorts = new ArrayList();
                 ManagementObjectSearcher moSearcher = new ManagementObjectSearcher("Select Name from Win32_SerialPort");
                 ManagementObjectCollection queryProperty = moSearcher.Get();
                 foreach (ManagementObject mo in queryProperty)
                 {
                     string sPort = mo.GetPropertyValue("Name").ToString();
                     if (Regex.IsMatch(sPort, Pelvotra.Manager.Properties.Resources.Regex_DeviceName))
-                        altps.Add(GetPortName(sPort));
+                        alPorts.Add(GetPortName(sPort));
                 }
-                return (string[])altps.ToArray(typeof(string));
+                return (string[])alPorts.ToArray(typeof(string));
             }
             catch (Exception e) { throw new Exception("Unable to get pelvotra ports.", e); }
         }
@@ -102,8 +102,8 @@ namespace Pelvotra.Manager
         System.IO.Ports.SerialPort m_spPort;
         bool m_bOwnerDataReceived = false;
         bool m_bLastOwnerDataWritten = false;
-        bool m_bversionDataRecieved = false;
-        bool m_bBatterDataRecieved = false;
+        bool m_bVersionDataReceived = false;
+        bool m_bBatteryDataReceived = false;
         bool m_bOwnerYesNeed = false;
         TrmCDevice m_devCurrentDevice;
         private bool IsValidPelvotraPort(string sPortName)
@@ -120,12 +120,12 @@ namespace Pelvotra.Manager
             
             if (bResult)
             {
-                string sDevRespose = string.Empty;
-                sDevRespose = GetDeviceVersion(sPort);
-                if (sDevRespose.Length == 0) return null; // cannot detect
-                if (sDevRespose != string.Empty)
+                string sDevResponse = string.Empty;
+                sDevResponse = GetDeviceVersion(sPort);
+                if (sDevResponse.Length == 0) return null; // cannot detect
+                if (sDevResponse != string.Empty)
                 {
-                    tcd = TrmCDevice.CreateInstance(sDevRespose, sPort);
+                    tcd = TrmCDevice.CreateInstance(sDevResponse, sPort);
                 }
                 else
                 {
@@ -136,12 +136,12 @@ namespace Pelvotra.Manager
             {
                 if (SetPCOwner(sPort))
                 {
-                    string sDevRespose = string.Empty;
-                    sDevRespose = GetDeviceVersion(sPort);
-                    if (sDevRespose.Length == 0) return null; // cannot detect
-                    if (sDevRespose != string.Empty)
+                    string sDevResponse = string.Empty;
+                    sDevResponse = GetDeviceVersion(sPort);
+                    if (sDevResponse.Length == 0) return null; // cannot detect
+                    if (sDevResponse != string.Empty)
                     {
-                        tcd = TrmCDevice.CreateInstance(sDevRespose, sPort);
+                        tcd = TrmCDevice.CreateInstance(sDevResponse, sPort);
                     }
                     else
                     {
@@ -155,7 +155,7 @@ namespace Pelvotra.Manager
         {
             m_bTryOwnerDataReceived = false;
             int nWaitVersionCounterTTL = 0;
-            string sOwnerDatayes = "$PFST,lu\r\n";
+            string sOwnerTrialCmd = "$PFST,lu\r\n";
             m_spPort = CreatePortInstance(sPortName);
             if (m_spPort == null) return false;
 
@@ -170,14 +170,14 @@ namespace Pelvotra.Manager
                     m_spPort.Encoding = Encoding.GetEncoding("ISO-8859-1");
 
                 m_spPort.Open();
-                m_spPort.Write(sOwnerDatayes);
+                m_spPort.Write(sOwnerTrialCmd);
                 while (!m_bTryOwnerDataReceived)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     nWaitVersionCounterTTL++;
                     System.Threading.Thread.Sleep(1000);
                     
-                    if (nWaitVersionCounterTTL >= m_nWaitVersionTimeout)
+                    if (nWaitVersionCounterTTL >= c_nWaitVersionTimeout)
                     {
                         if(m_spPort.IsOpen)
                             m_spPort.Close();
@@ -227,7 +227,7 @@ namespace Pelvotra.Manager
                     nWaitVersionCounterTTL++;
 
                     System.Threading.Thread.Sleep(500);
-                    if (nWaitVersionCounterTTL >= m_nWaitVersionTimeout)
+                    if (nWaitVersionCounterTTL >= c_nWaitVersionTimeout)
                     {
                         if (m_spPort.IsOpen)
                             m_spPort.Close();
@@ -282,7 +282,7 @@ namespace Pelvotra.Manager
                     nWaitVersionCounterTTL++;
 
                     System.Threading.Thread.Sleep(500);
-                    if (nWaitVersionCounterTTL >= m_nWaitVersionTimeout)
+                    if (nWaitVersionCounterTTL >= c_nWaitVersionTimeout)
                     {
                         return false;
                     }
@@ -295,7 +295,7 @@ namespace Pelvotra.Manager
         {
             string sVersion = "$PFST,Version\r\n";
             int nWaitVersionCounterTTL = 0;
-            m_bversionDataRecieved = false;
+            m_bVersionDataReceived = false;
             m_spPort = CreatePortInstance(sPort);
             if (bool.Parse(TrmCConfig.GetValue("UnicodeModeOn")))
             { m_spPort.Encoding = Encoding.Unicode; }
@@ -315,12 +315,12 @@ namespace Pelvotra.Manager
                     }
                     catch { }//already oprn
                     m_spPort.Write(sVersion);
-                    while (!m_bversionDataRecieved)
+                    while (!m_bVersionDataReceived)
                     {
                         System.Windows.Forms.Application.DoEvents();
                         nWaitVersionCounterTTL++;
                         System.Threading.Thread.Sleep(1000);
-                        if (nWaitVersionCounterTTL >= m_nWaitVersionTimeout)
+                        if (nWaitVersionCounterTTL >= c_nWaitVersionTimeout)
                         {
                             return string.Empty;
                         }
@@ -357,7 +357,7 @@ namespace Pelvotra.Manager
                 else
                     m_sVersionResponse = Encoding.GetEncoding("ISO-8859-1").GetString(bBuffer);
 
-                m_bversionDataRecieved = true;
+                m_bVersionDataReceived = true;
         }
         public static SerialPort CreatePortInstance(string sPortName)
         {
@@ -369,13 +369,13 @@ namespace Pelvotra.Manager
             spPort.StopBits = StopBits.One;
             return spPort;
         }
-        public bool IsDeviceBatterOkForLoading(TrmCDevice dev)
+        public bool IsDeviceBatteryOkForLoading(TrmCDevice dev)
         {
             m_devCurrentDevice = dev;
             m_spPort = m_devCurrentDevice.SerialPort;
             int nWaitVersionCounterTTL = 0;
-            m_bBatterDataRecieved = false;
-            string sBatterInfoCmd = "$PFST,Info,11\r\n";
+            m_bBatteryDataReceived = false;
+            string sBatteryInfoCmd = "$PFST,Info,11\r\n";
             if (m_spPort == null) return false;
 
             try
@@ -395,13 +395,13 @@ namespace Pelvotra.Manager
                  }
                  catch { } //already Open
               
-                m_devCurrentDevice.SendCommand(sBatterInfoCmd);
-                while (!m_bBatterDataRecieved)
+                m_devCurrentDevice.SendCommand(sBatteryInfoCmd);
+                while (!m_bBatteryDataReceived)
                 {
                     nWaitVersionCounterTTL++;
                     System.Threading.Thread.Sleep(500);
                     System.Windows.Forms.Application.DoEvents();
-                    if (nWaitVersionCounterTTL >= m_nWaitBatteryTimeout)
+                    if (nWaitVersionCounterTTL >= c_nWaitBatteryTimeout)
                     {
                         m_devCurrentDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_BatteryData_DataReceived);
                         if (m_spPort.IsOpen)
@@ -410,11 +410,11 @@ namespace Pelvotra.Manager
                     }
                 }
                 m_devCurrentDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_BatteryData_DataReceived);
-                if (m_sBatterDAtaRespose.Length > 0)
+                if (m_sBatteryDataResponse.Length > 0)
                 {
                     m_spPort.Close();
                     int nBatteryLevel = 0;
-                    string[] sData = m_sBatterDAtaRespose.Split(',');
+                    string[] sData = m_sBatteryDataResponse.Split(',');
                     foreach (string s in sData)
                     {
                         if (s.IndexOf("Batt:") == 1)
@@ -439,8 +439,8 @@ namespace Pelvotra.Manager
         }
         void h_BatteryData_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            m_sBatterDAtaRespose = m_devCurrentDevice.ResponseFromCommand;
-            m_bBatterDataRecieved = true;
+            m_sBatteryDataResponse = m_devCurrentDevice.ResponseFromCommand;
+            m_bBatteryDataReceived = true;
         }
         #region IDisposable Members
 

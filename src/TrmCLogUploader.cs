@@ -295,14 +295,14 @@ namespace Pelvotra.Manager
             // Instantiate a cpu collection object 
             ManagementObjectCollection objCPUCol = objManClass.GetInstances();
 
-            foreach (ManagementObject mGBaseBoard in objCPUCol)
+            foreach (ManagementObject moProcessor in objCPUCol)
             {
                 // This check is always true on the first pass, so the loop only ever reads the
                 // first processor.
                 if (sCPUId == string.Empty)
                 {
                     // Get processor Id 
-                    sCPUId = mGBaseBoard.Properties["ProcessorId"].Value.ToString();
+                    sCPUId = moProcessor.Properties["ProcessorId"].Value.ToString();
 
                     // for computers with multiple procesors, 
                     // break this loop with the first one.  

@@ -29,7 +29,7 @@ namespace Pelvotra.Manager
 {
     public class TrmCheckFirmwareUpdate : System.Windows.Forms.Form
     {
-        private TrmCDevice mcxDevice;
+        private TrmCDevice m_trmDevice;
         private string m_sResponse;
         private DSetPnlVisibility SetControlPanelVisibility;
         private DSetCtrlText SetControlTextDelegate;
@@ -39,7 +39,7 @@ namespace Pelvotra.Manager
         private string m_sDownloadedFile;
         private WebClient wbc;
         private bool m_bIsLoadAfterDownload;
-        private Thread t;
+        private Thread m_thrdCheckServer;
         private string sDownloadedKey = string.Empty;
         private string sDownloadedBinFile = string.Empty;
         private string m_sLastXmlError = string.Empty;
@@ -80,8 +80,8 @@ namespace Pelvotra.Manager
 
         public TrmCDevice Device
         {
-            get { return mcxDevice; }
-            set { mcxDevice = value; }
+            get { return m_trmDevice; }
+            set { m_trmDevice = value; }
         }
 
         public TrmCheckFirmwareUpdate()
@@ -96,30 +96,30 @@ namespace Pelvotra.Manager
             SetControlTextDelegate = new DSetCtrlText(SetControlText);
             SetProgress = new DsetProgress(SetProgressBarValue);
             SetRichTextBox = new DSetRTF(SetRichTextBoxRTF);
-            ShowMsgError = new DShowMessageBoxError(ShowMessageBoxErro);
+            ShowMsgError = new DShowMessageBoxError(ShowMessageBoxError);
         }
 
         private void hTrmCheckFirmwareUpdate_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (t != null)
+            if (m_thrdCheckServer != null)
             {
-                t.Abort();
+                m_thrdCheckServer.Abort();
             }
         }
 
         private void hTrmCheckFirmwareUpdate_FormClosed(object sender, FormClosedEventArgs e)
         {
-            mcxDevice.SerialPort.Close();
-            mcxDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_mcxDevice_SendCommand_DataReceived);
+            m_trmDevice.SerialPort.Close();
+            m_trmDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_trmDevice_SendCommand_DataReceived);
         }
 
         private void h_TrmCheckFirmwareUpdate_Load(object sender, EventArgs e)
         {
-            this.Text += mcxDevice.IMEI;
+            this.Text += m_trmDevice.IMEI;
             this.FormClosing += new FormClosingEventHandler(h_TrmCheckFirmwareUpdate_FormClosing);
 
             //wait for incoming serial messages from the device
-            mcxDevice.SendCommand_DataReceived += new SerialDataReceivedEventHandler(h_mcxDevice_SendCommand_DataReceived);
+            m_trmDevice.SendCommand_DataReceived += new SerialDataReceivedEventHandler(h_trmDevice_SendCommand_DataReceived);
             CheckForUpdate();
         }
 
@@ -133,8 +133,8 @@ namespace Pelvotra.Manager
             {
                 try
                 {
-                    if (!mcxDevice.SerialPort.IsOpen)
-                        mcxDevice.SerialPort.Open();
+                    if (!m_trmDevice.SerialPort.IsOpen)
+                        m_trmDevice.SerialPort.Open();
                 }
                 catch { }
                 if (q_lblCheckForUpdate.InvokeRequired)
@@ -146,7 +146,7 @@ namespace Pelvotra.Manager
                     q_lblCheckForUpdate.Text = "Checking your device version...";
                 }
 
-                mcxDevice.SendCommand(TrmCCommanFormatter.Format("version"));
+                m_trmDevice.SendCommand(TrmCCommanFormatter.Format("version"));
             }
             catch (Exception ex)
             {
@@ -155,13 +155,13 @@ namespace Pelvotra.Manager
             }
         }
 
-        private void h_mcxDevice_SendCommand_DataReceived(object sender, System.IO.Ports.SerialDataReceivedEventArgs e)
+        private void h_trmDevice_SendCommand_DataReceived(object sender, System.IO.Ports.SerialDataReceivedEventArgs e)
         {
-            if (mcxDevice.ResponseFromCommand.Length > 0)
+            if (m_trmDevice.ResponseFromCommand.Length > 0)
             {
-                m_sResponse = mcxDevice.ResponseFromCommand;
-                t = new Thread(new ThreadStart(CheckServerUpdate));
-                t.Start();
+                m_sResponse = m_trmDevice.ResponseFromCommand;
+                m_thrdCheckServer = new Thread(new ThreadStart(CheckServerUpdate));
+                m_thrdCheckServer.Start();
             }
         }
 
@@ -436,13 +436,13 @@ namespace Pelvotra.Manager
         {
             if (q_btnDownload.Text == "Contact Support")
             {
-                Process p = new System.Diagnostics.Process();
-                ProcessStartInfo i = new ProcessStartInfo("rundll32.exe");
-                i.UseShellExecute = false;
-                i.Arguments = "url.dll ,FileProtocolHandler mailto:support@device-vendor.example?subject=" + HttpUtility.UrlEncode("BIN Update Download Problem").Replace("+", "%20") +
+                Process procMail = new System.Diagnostics.Process();
+                ProcessStartInfo psiMail = new ProcessStartInfo("rundll32.exe");
+                psiMail.UseShellExecute = false;
+                psiMail.Arguments = "url.dll ,FileProtocolHandler mailto:support@device-vendor.example?subject=" + HttpUtility.UrlEncode("BIN Update Download Problem").Replace("+", "%20") +
                         "&body=" + HttpUtility.UrlEncode("Indicate your problem here:\r\n\r\n\r\nPlease do not edit below this line (for Pelvotra Support use).\r\nXml Error Details:\r\n" + m_sLastXmlError).Replace("+", "%20");
-                p.StartInfo = i;
-                p.Start();
+                procMail.StartInfo = psiMail;
+                procMail.Start();
                 return;
             }
             SaveFileDialog q_dlgSaveFileDldBIN = new SaveFileDialog();
@@ -687,7 +687,7 @@ namespace Pelvotra.Manager
             Close();
         }
 
-        private void ShowMessageBoxErro(string sErrorMessage, string sCaption)
+        private void ShowMessageBoxError(string sErrorMessage, string sCaption)
         {
             MessageBox.Show(this, sErrorMessage, sCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
             Close();

@@ -57,7 +57,7 @@ namespace Pelvotra.Manager
             dSetStatus = new DInvokeMessage(SetStatus);
             dSetClose = new DInvokeClosed(Close);
 
-            m_trmDev.ControlToUPdateDataReceived = q_rtbDebugLog;
+            m_trmDev.ControlToUpdateDataReceived = q_rtbDebugLog;
             Thread debugThread = new Thread(new ThreadStart(CollectAndUpload));
             debugThread.IsBackground = true;
             debugThread.Start();
@@ -106,7 +106,7 @@ namespace Pelvotra.Manager
                     nQuiet = (nLength > 0 && nLength == nLastLength) ? nQuiet + 1 : 0;
                     nLastLength = nLength;
                 }
-                m_trmDev.ControlToUPdateDataReceived = null;
+                m_trmDev.ControlToUpdateDataReceived = null;
                 m_trmDev.SerialPort.Close();
 
                 TrmCUPloadFilesEventArgs trmcea = new TrmCUPloadFilesEventArgs();

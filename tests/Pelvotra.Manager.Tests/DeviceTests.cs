@@ -208,8 +208,8 @@ namespace Pelvotra.Manager.Tests
 
                 // One manager checks each device's own battery.
                 TrmCDeviceManager devMgr = new TrmCDeviceManager();
-                Assert.True(devMgr.IsDeviceBatterOkForLoading(new TrmCDevice(ws.Plug(Workspace.Owned))));
-                Assert.False(devMgr.IsDeviceBatterOkForLoading(new TrmCDevice(ws.Plug("{\"owner\": true, \"battery_mv\": 3400}"))));
+                Assert.True(devMgr.IsDeviceBatteryOkForLoading(new TrmCDevice(ws.Plug(Workspace.Owned))));
+                Assert.False(devMgr.IsDeviceBatteryOkForLoading(new TrmCDevice(ws.Plug("{\"owner\": true, \"battery_mv\": 3400}"))));
             }
         }
 
@@ -237,7 +237,7 @@ namespace Pelvotra.Manager.Tests
                 TrmCDevice dev = new TrmCDevice(sPort);
                 RichTextBox rtbDebug = new RichTextBox();
                 rtbDebug.CreateControl();
-                dev.ControlToUPdateDataReceived = rtbDebug;
+                dev.ControlToUpdateDataReceived = rtbDebug;
                 dev.SendCommand("Debug,On");
                 Assert.True(Ui.WaitFor(() => rtbDebug.Text.Contains("Batt"), 10));
                 List<string> lsResponses = new List<string>();
