@@ -179,9 +179,8 @@ namespace Pelvotra.Manager
         /// <param name="e">Event data</param>
         private void h_btnBrowseFirmware_Click(object sender, EventArgs e)
         {
-            OpenFileDialog ofd = new OpenFileDialog();
             if(sender == q_btnBrowseFirmware)
-                ShowFileDialog(string.Format("Pelvotra Firmware Files (*.bin)|*.bin|All files (*.*)|*.*"), q_tbFirmWare);
+                ShowFileDialog("Pelvotra Firmware Files (*.bin)|*.bin|All files (*.*)|*.*", q_tbFirmWare);
         }
 
         /// <summary>

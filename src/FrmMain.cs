@@ -223,9 +223,6 @@ namespace Pelvotra.Manager
 
         private void h_BrowseFiles_Click(object sender, EventArgs e)
         {
-            string sExecutingPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            var ofdFile = new OpenFileDialog();
-            ofdFile.InitialDirectory = sExecutingPath;
             if (sender == q_btnBrowseConfig)
             {
                 ShowFileDialog(string.Format("Pelvotra Configuration Files (*.{0})|*.{0}|All files (*.*)|*.*",
@@ -234,7 +231,7 @@ namespace Pelvotra.Manager
             }
             if (sender == q_btnBrowseFirmware)
             {
-                ShowFileDialog(string.Format("Pelvotra Firmware Files (*.bin)|*.bin|All files (*.*)|*.*"), q_tbFirmWare);
+                ShowFileDialog("Pelvotra Firmware Files (*.bin)|*.bin|All files (*.*)|*.*", q_tbFirmWare);
             }
         }
 
@@ -267,7 +264,6 @@ namespace Pelvotra.Manager
                 return; 
             }
 
-            var devMgr = new TrmCDeviceManager();
                 foreach (TrmCDevice value in _devs.Values)
                 {
                     if (m_thrdFirmwareLoad != null && m_thrdFirmwareLoad.ThreadState == System.Threading.ThreadState.Suspended)
@@ -1055,10 +1051,9 @@ namespace Pelvotra.Manager
 
         private void q_rtbLogs_TextChanged(object sender, EventArgs e)
         {
-            string sPath = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog);
-            var fs = new FileStream(Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog),
-                FileMode.Append);
-            string sResult = q_rtbLogs.Lines[q_rtbLogs.Lines.Length - 2].ToString();
+            string sPath = Application.StartupPath + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog);
+            var fs = new FileStream(sPath, FileMode.Append);
+            string sResult = q_rtbLogs.Lines[q_rtbLogs.Lines.Length - 2];
 
             var encoding = new UTF8Encoding(true);
             byte[] bytOutput = encoding.GetBytes(sResult + Environment.NewLine);

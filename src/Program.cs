@@ -43,7 +43,7 @@ namespace Pelvotra.Manager
 
         private static void h_Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
-            string path = Application.StartupPath.ToString() + "\\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.ErrorEvents);
+            string path = Application.StartupPath + "\\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.ErrorEvents);
             // Append mode creates the file if absent and adds each report after earlier ones.
             FileStream fs = new FileStream(path, FileMode.Append);
 

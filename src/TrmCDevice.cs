@@ -895,12 +895,12 @@ namespace Pelvotra.Manager
                 System.Threading.Thread.Sleep(500);
                 // The text is formatted here at write time, because the post-pause path stores the
                 // raw line.
-                m_spPort.Write(TrmCCommanFormatter.Format(sStringToSend.ToString()));              
+                m_spPort.Write(TrmCCommanFormatter.Format(sStringToSend));              
                 
 
                    if (ConfigurationLoad_SendingCommand != null)
                     {
-                        ConfigurationLoad_SendingCommand(this, new ConfigLoadSendCommandEventArgs(sStringToSend.ToString(), m_nCounterConfigExecute+1, m_nTotalConfig));
+                        ConfigurationLoad_SendingCommand(this, new ConfigLoadSendCommandEventArgs(sStringToSend, m_nCounterConfigExecute+1, m_nTotalConfig));
                     }
 
 

@@ -108,8 +108,7 @@ namespace Pelvotra.Manager
         TrmCDevice m_devCurrentDevice;
         private bool IsValidPelvotraPort(string sPortName)
         {
-            string sPort = sPortName;
-            if (sPort.ToUpper() == ConfigurationManager.AppSettings[TrmSAppSettingsKeys.DriverName].ToUpper())
+            if (sPortName.ToUpper() == ConfigurationManager.AppSettings[TrmSAppSettingsKeys.DriverName].ToUpper())
                 return true;
             return false;
         }
@@ -120,8 +119,7 @@ namespace Pelvotra.Manager
             
             if (bResult)
             {
-                string sDevResponse = string.Empty;
-                sDevResponse = GetDeviceVersion(sPort);
+                string sDevResponse = GetDeviceVersion(sPort);
                 if (sDevResponse.Length == 0) return null; // cannot detect
                 if (sDevResponse != string.Empty)
                 {
@@ -136,8 +134,7 @@ namespace Pelvotra.Manager
             {
                 if (SetPCOwner(sPort))
                 {
-                    string sDevResponse = string.Empty;
-                    sDevResponse = GetDeviceVersion(sPort);
+                    string sDevResponse = GetDeviceVersion(sPort);
                     if (sDevResponse.Length == 0) return null; // cannot detect
                     if (sDevResponse != string.Empty)
                     {
@@ -258,8 +255,6 @@ namespace Pelvotra.Manager
             m_spPort.Close();
             m_bOwnerDataReceived = false;
             int nWaitVersionCounterTTL = 0;
-            string sPassword = TrmCConfig.GetValue(TrmSAppSettingsKeys.DevicePassword);
-            string sOwnerData = c_sOwnerYesCmd;
             m_spPort = CreatePortInstance(sPortName);
             if (m_spPort == null) return false;
 
@@ -274,7 +269,7 @@ namespace Pelvotra.Manager
                 else
                     m_spPort.Encoding = Encoding.GetEncoding("ISO-8859-1");
                 m_spPort.Open();
-                m_spPort.Write(sOwnerData);
+                m_spPort.Write(c_sOwnerYesCmd);
 
                 while (!m_bOwnerDataReceived)
                 {

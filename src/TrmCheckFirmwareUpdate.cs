@@ -239,7 +239,7 @@ namespace Pelvotra.Manager
                 {
                     xmlDocument.LoadXml(responseXml);
                     responceNode = xmlDocument.SelectSingleNode("responce");
-                    responceType = responceNode.Attributes["type"].Value.ToString();
+                    responceType = responceNode.Attributes["type"].Value;
                 }
                 catch (Exception)
                 {
@@ -257,10 +257,10 @@ namespace Pelvotra.Manager
 
                 if (countriesNode != null)
                 {
-                    otherDetails = countriesNode.Attributes["ui_text"].Value.ToString();
+                    otherDetails = countriesNode.Attributes["ui_text"].Value;
                     foreach (XmlNode countryNode in countriesNode.ChildNodes)
                     {
-                        usedInCountries.Add(countryNode.Attributes["name"].Value.ToString());
+                        usedInCountries.Add(countryNode.Attributes["name"].Value);
                     }
                 }
                 if (componentsNode != null && componentsNode.ChildNodes.Count > 0)
@@ -270,19 +270,19 @@ namespace Pelvotra.Manager
                         TrmSUpdatedComponent component = new TrmSUpdatedComponent();
                         if (componentNode.Attributes["type"] != null)
                         {
-                            component.Type = componentNode.Attributes["type"].Value.ToString();
+                            component.Type = componentNode.Attributes["type"].Value;
                         }
                         if (componentNode.Attributes["name"] != null)
                         {
-                            component.Name = componentNode.Attributes["name"].Value.ToString();
+                            component.Name = componentNode.Attributes["name"].Value;
                         }
                         if (componentNode.Attributes["old_version"] != null)
                         {
-                            component.OldVersion = componentNode.Attributes["old_version"].Value.ToString();
+                            component.OldVersion = componentNode.Attributes["old_version"].Value;
                         }
                         if (componentNode.Attributes["version"] != null)
                         {
-                            component.NewVersion = componentNode.Attributes["version"].Value.ToString();
+                            component.NewVersion = componentNode.Attributes["version"].Value;
                         }
                         updatedComponents.Add(component);
                     }
@@ -396,7 +396,7 @@ namespace Pelvotra.Manager
 
                         foreach (XmlNode errorNode in responceNode.ChildNodes)
                         {
-                            renderedString = renderedString + "<font face=\"Microsoft Sans Serif\" color=\"#000000\" size=\"2\"><p align=\"left\">\"\r\n" + errorNode.Attributes["ui_text"].Value.ToString() + "</font>";
+                            renderedString = renderedString + "<font face=\"Microsoft Sans Serif\" color=\"#000000\" size=\"2\"><p align=\"left\">\"\r\n" + errorNode.Attributes["ui_text"].Value + "</font>";
                         }
 
                         if (q_rtbDetails.InvokeRequired)
@@ -494,7 +494,7 @@ namespace Pelvotra.Manager
                         xmlDocument.XmlResolver = null;
                         xmlDocument.LoadXml(responseText);
                         XmlNode responceNode = xmlDocument.SelectSingleNode("responce");
-                        string responceType = responceNode.Attributes["type"].Value.ToString();
+                        string responceType = responceNode.Attributes["type"].Value;
                         if (responceType.ToUpper() == "ERROR")
                         {
                             if (responceNode.ChildNodes.Count > 0)
@@ -505,7 +505,7 @@ namespace Pelvotra.Manager
                                     "\r\n\r\nDetails:</b><p align=\"left\"><b></font>";
                                 foreach (XmlNode errorNode in responceNode.ChildNodes)
                                 {
-                                    renderedString = renderedString + "<font face=\"Microsoft Sans Serif\" color=\"#000000\" size=\"2\"><p align=\"left\">\r\n" + errorNode.Attributes["ui_text"].Value.ToString() + "</font>";
+                                    renderedString = renderedString + "<font face=\"Microsoft Sans Serif\" color=\"#000000\" size=\"2\"><p align=\"left\">\r\n" + errorNode.Attributes["ui_text"].Value + "</font>";
                                 }
                                 if (q_rtbDetails.InvokeRequired)
                                 {
@@ -561,13 +561,13 @@ namespace Pelvotra.Manager
         private void h_wbc_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             // Displays the transfer progress.
-            long bytes_in = e.TotalBytesToReceive;
-            long bytes_out = e.BytesReceived;
-            if (bytes_in <= 0)
+            long nTotalBytes = e.TotalBytesToReceive;
+            long nReceivedBytes = e.BytesReceived;
+            if (nTotalBytes <= 0)
             {
                 return;
             }
-            double percentage = ((double)(bytes_out) / (double)(bytes_in)) * 100.0;
+            double percentage = ((double)nReceivedBytes / nTotalBytes) * 100.0;
             if (q_prgDownload.InvokeRequired)
             {
                 q_prgDownload.Invoke(SetProgress, new object[] { q_prgDownload, (int)percentage });

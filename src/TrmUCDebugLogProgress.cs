@@ -111,7 +111,7 @@ namespace Pelvotra.Manager
 
                 TrmCUPloadFilesEventArgs trmcea = new TrmCUPloadFilesEventArgs();
                 trmcea.Site = TrmCConfig.GetValue(TrmSAppSettingsKeys.FTPSite);
-                trmcea.SourceFileName = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.T22DebugFile);
+                trmcea.SourceFileName = Application.StartupPath + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.T22DebugFile);
                 trmcea.DestinationFileName = "T22 Debug " + m_trmDev.IMEI + " " + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt";
                 lock (m_sbDebugLog)
                 {

@@ -66,8 +66,8 @@ namespace Pelvotra.Manager
             trmcLogUploader.FTPSiteToUpload = ftpSite;
             trmcLogUploader.FTPUserName = ftpUser;
             trmcLogUploader.FTPPassword = ftpPassword;
-            trmcLogUploader.EventsErrorLogPath = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.ErrorEvents);
-            trmcLogUploader.StatusLogFileName = Application.StartupPath.ToString() + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog);
+            trmcLogUploader.EventsErrorLogPath = Application.StartupPath + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.ErrorEvents);
+            trmcLogUploader.StatusLogFileName = Application.StartupPath + @"\" + TrmCConfig.GetValue(TrmSAppSettingsKeys.StatusLog);
 
             trmcLogUploader.Uploading_File += new DUploadingFile(h_trmcLogUploader_Uploading_File);
             trmcLogUploader.UploadingFile_Completed += new DUploadingFile_Completed(h_trmcLogUploader_UploadingFile_Completed);

@@ -117,7 +117,7 @@ namespace Pelvotra.Manager
             {
                 try
                 {
-                    AutoDetect = Boolean.Parse(ConfigurationManager.AppSettings[TrmSAppSettingsKeys.AutoDetect].ToString());
+                    AutoDetect = Boolean.Parse(ConfigurationManager.AppSettings[TrmSAppSettingsKeys.AutoDetect]);
                 }
                 catch (Exception e)
                 {
