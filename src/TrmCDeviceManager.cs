@@ -398,13 +398,11 @@ namespace Pelvotra.Manager
                     System.Windows.Forms.Application.DoEvents();
                     if (nWaitVersionCounterTTL >= c_nWaitBatteryTimeout)
                     {
-                        m_devCurrentDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_BatteryData_DataReceived);
                         if (m_spPort.IsOpen)
                             m_spPort.Close();
                         return false;
                     }
                 }
-                m_devCurrentDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_BatteryData_DataReceived);
                 if (m_sBatteryDataResponse.Length > 0)
                 {
                     m_spPort.Close();
@@ -426,10 +424,9 @@ namespace Pelvotra.Manager
                 else
                     return false;
             }
-            catch (Exception e)
+            finally
             {
                 m_devCurrentDevice.SendCommand_DataReceived -= new SerialDataReceivedEventHandler(h_BatteryData_DataReceived);
-                throw e;
             }
         }
         void h_BatteryData_DataReceived(object sender, SerialDataReceivedEventArgs e)
